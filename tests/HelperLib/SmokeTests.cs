@@ -1,0 +1,2 @@
+using Xunit;
+namespace Tests.HelperLib { public class SmokeTests { [Fact] public void Runs() { Assert.True(true); } } }
