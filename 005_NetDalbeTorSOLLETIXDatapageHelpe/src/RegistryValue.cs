@@ -205,8 +205,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                             else if (valueType.IsAssignableFrom(typeof(List<double>)))//如果是List<double>
                             {
                                 rawValue = DPReg.GetValue(FullKey, _name, DPApplication.ConvertListToString(_defaultValue as List<double>));
-                                // A List<double> is parsed with the int list converter here.
-                                this.Value = (T)(object)DPApplication.ConvertStringToIntList(rawValue.ToString());
+                                this.Value = (T)(object)DPApplication.ConvertStringToDoubleList(rawValue.ToString());
                             }
                         }
                         else//如果不是泛型

@@ -4,8 +4,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using Net.DalbeTor.SOLLETIX.Datapage.TemplateBuilder;
-using Net.DalbeTor.SOLLETIX.Datapage.TemplateBuilder.PropColumn;
 
 namespace Net.DalbeTor.SOLLETIX.Datapage.ErrorReport
 {

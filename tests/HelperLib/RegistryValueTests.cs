@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Win32;
+using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
+using Xunit;
+
+namespace Tests.HelperLib
+{
+    /// <summary>
+    /// Option values saved to the registry under a test-only key below the product key.
+    /// </summary>
+    public class RegistryValueTests : IDisposable
+    {
+        private readonly RegistryScope _vendorKey = new RegistryScope(Registry.CurrentUser, "Software\\RentedorAssoc");
+        private readonly DPRegister _owner = new DPRegister(null, "Tests.HelperLib." + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(DPReg.RootKey + "\\" + _owner.FullKey, false);
+            _vendorKey.Dispose();
+        }
+
+        [Fact]
+        public void ValueIsSavedAndDefaultLeavesNoEntry()
+        {
+            RegistryValue<int> value = new RegistryValue<int>(_owner, "Count", 5);
+            value.Value = 7;
+            value.Save();
+            Assert.Equal("7", DPReg.GetRegValue(_owner.FullKey, "Count"));
+
+            value.Value = 5;
+            value.Save();
+            Assert.Null(DPReg.GetRegValue(_owner.FullKey, "Count"));
+            Assert.Equal(5, DPReg.GetValue(_owner.FullKey, "Count", value.DefaultValue));
+        }
+
+        [Fact]
+        public void ListValueIsSavedAsCommaText()
+        {
+            RegistryValueList<double> list = new RegistryValueList<double>(_owner, "Limits", "1.5");
+            list.ValueList = new List<double> { 0.5, 2 };
+            list.Save();
+            Assert.Equal("0.5,2", DPReg.GetRegValue(_owner.FullKey, "Limits"));
+            Assert.Equal(new List<double> { 0.5, 2 }, list.ValueList);
+        }
+
+        [Fact]
+        public void SubmitAndCancelMoveValuesBetweenBindingAndValue()
+        {
+            RegistryValue<string> value = new RegistryValue<string>(_owner, "Name", "a");
+            value.Value = "b";
+            value.BindingValue = "c";
+            Assert.True(value.IsValueChanged);
+            value.Cancel();
+            Assert.Equal("b", value.BindingValue);
+            value.BindingValue = "d";
+            value.Submit();
+            Assert.Equal("d", value.Value);
+        }
+    }
+}
