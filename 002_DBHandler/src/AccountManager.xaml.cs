@@ -823,7 +823,7 @@ namespace DBHandler
             try
             {
                 XDocument xDocument;
-                if (File.Exists(fileName))
+                if (System.IO.File.Exists(fileName))
                     xDocument = LoadXDocument(fileName);
                 else
                     xDocument = new XDocument();

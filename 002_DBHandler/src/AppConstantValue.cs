@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 
 
 
-using DPUserControls;
 
 namespace DBHandler
 {

@@ -17,7 +17,7 @@ namespace DBHandler
 
         public override  AdditionOps AdditionOp
         {
-            get { return  AdditionOps.MergeOp; }
+            get { return  AdditionOps.Merge; }
         }
 
         private int _indexMerged = -1;

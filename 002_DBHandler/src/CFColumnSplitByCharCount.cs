@@ -15,7 +15,7 @@ namespace DBHandler
 
         public override  AdditionOps AdditionOp
         {
-            get { return  AdditionOps.Split_ByCharCount; }
+            get { return  AdditionOps.SplitByCharCount; }
         }
         private int _charCount = 5;
         public int CharCount

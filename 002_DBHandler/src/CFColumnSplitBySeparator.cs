@@ -16,7 +16,7 @@ namespace DBHandler
 
         public override  AdditionOps AdditionOp
         {
-            get { return  AdditionOps.Split_Seperator; }
+            get { return  AdditionOps.SplitBySeparator; }
         }
         string _separator = ".";
         public string Separator

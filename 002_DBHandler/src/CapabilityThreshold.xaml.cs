@@ -38,8 +38,8 @@ namespace DBHandler
                 this.RefreshDlg();
                 _buttonManager = new DialogButtonsStatusManager(new DialogButtonsStatusManager.DialogButton[] 
                 {
-                    new DialogButtonsStatusManager.DialogButton(btnSave, DialogButtonsStatusManager.FunctionName.SAVE),
-                    new DialogButtonsStatusManager.DialogButton(btnDefault, DialogButtonsStatusManager.FunctionName.RESETDEFAULT),
+                    new DialogButtonsStatusManager.DialogButton(btnSave, DialogButtonsStatusManager.FunctionName.Save),
+                    new DialogButtonsStatusManager.DialogButton(btnDefault, DialogButtonsStatusManager.FunctionName.Default),
                     new DialogButtonsStatusManager.DialogButton(btnOK, DialogButtonsStatusManager.FunctionName.OK)
                 });
 
@@ -164,7 +164,7 @@ namespace DBHandler
         /// <param name="e"></param>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            this._buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.SAVE);
+            this._buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.Save);
 
             // The dialog's values must be written into the parameters before Save persists them.
             this.SetValue();
@@ -178,7 +178,7 @@ namespace DBHandler
         /// <param name="e"></param>
         private void btnDefault_Click(object sender, RoutedEventArgs e)
         {
-            this._buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.RESETDEFAULT);
+            this._buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.Default);
 
             // The parameters are reset first, then the dialog reads them back.
             SPCCalculationParameters.Current.CapabilityThresholdParams.Default();
@@ -192,8 +192,7 @@ namespace DBHandler
         /// <param name="e"></param>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            // OK reports SUBMIT to the button manager, not the OK function name.
-            this._buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.SUBMIT);
+            this._buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.OK);
 
             this.SetValue();
             SPCCalculationParameters.Current.CapabilityThresholdParams.Submit();

@@ -142,7 +142,7 @@ namespace DBHandler
 
       private void btnOK_Click(object sender, RoutedEventArgs e)
       {
-         _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.Close);
+         _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.OK);
         
          if (!SetValue())
             return;

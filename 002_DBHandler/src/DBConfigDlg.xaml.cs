@@ -350,7 +350,7 @@ namespace DBHandler
                     // Existing files are only accepted when they will be attached to an instance.
                     // Otherwise this stops, so the template copy below never overwrites a database
                     // with FileMode.Create.
-                    if (File.Exists(mdfFileFullName) || File.Exists(logFileFullName))
+                    if (System.IO.File.Exists(mdfFileFullName) || System.IO.File.Exists(logFileFullName))
                     {
                         if (!dlg.NeedCreateLocalInstance)
                         {

@@ -1,4 +1,3 @@
-using System.Ext;
 using System;
 using System.Collections.Generic;
 using System.Data.Linq;
@@ -39,9 +38,9 @@ namespace DBHandler
         public event ObjectPropertyIsChangedEvent ObjectPropertychanged;
 
         /// <summary>
-        /// The default type is Null, which GetConnectionString treats as a database file path.
+        /// The default type is AttachableDBFile, which GetConnectionString treats as a database file path.
         /// </summary>
-        private DPDatabaseType _databaseType = DPDatabaseType.Null;
+        private DPDatabaseType _databaseType = DPDatabaseType.AttachableDBFile;
         public DPDatabaseType DatabaseType
         {
             get { return _databaseType; }
@@ -109,17 +108,17 @@ namespace DBHandler
         {
             get
             {
-                if (DatabaseType == DPDatabaseType.Null)
+                if (DatabaseType == DPDatabaseType.AttachableDBFile)
                 {
                     return ConnectionParam;
                 }
-                else if (DatabaseType == DPDatabaseType.Local)
+                else if (DatabaseType == DPDatabaseType.LocalInstance)
                 {
                     return String.Format("Local : {0}", ConnectionParam);
                 }
-                else if (DatabaseType == DPDatabaseType.Server)
+                else if (DatabaseType == DPDatabaseType.StandardConnection)
                 {
-                    // The Server type stores a full SqlClient connection string, e.g. "Data
+                    // The StandardConnection type stores a full SqlClient connection string, e.g. "Data
                     // Source=srv\inst;Initial Catalog=QDB" shows as "srv\inst : QDB". A malformed
                     // string makes the constructor throw.
                     SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder(ConnectionParam);
@@ -138,19 +137,19 @@ namespace DBHandler
             String connectionString = String.Empty;
             try
             {
-                if (_databaseType == DPDatabaseType.Server)
+                if (_databaseType == DPDatabaseType.StandardConnection)
                 {
                     connectionString = _connectionPara;
                 }
-                else if (_databaseType == DPDatabaseType.Local)
+                else if (_databaseType == DPDatabaseType.LocalInstance)
                 {
-                    // For the Local type, ConnectionParam is a database name on the .\SQLEXPRESS
+                    // For the LocalInstance type, ConnectionParam is a database name on the .\SQLEXPRESS
                     // instance.
                     connectionString = String.Format(@"Data Source=.\SQLEXPRESS;Initial Catalog={0};Integrated Security=True", _connectionPara);
                 }
-                else if (_databaseType == DPDatabaseType.Null)
+                else if (_databaseType == DPDatabaseType.AttachableDBFile)
                 {
-                    // The Null type means ConnectionParam holds a database file path, relative to
+                    // The AttachableDBFile type means ConnectionParam holds a database file path, relative to
                     // the application data directory unless rooted.
                     String dataBaseFile = _connectionPara;
                     dataBaseFile = GetDatabaseFullFileName(dataBaseFile);
@@ -216,7 +215,7 @@ namespace DBHandler
         {
 		    // Attaching only applies to the file type. Every other type returns false without
 		    // touching SQL Server.
-		    if(_databaseType != DPDatabaseType.Null)
+		    if(_databaseType != DPDatabaseType.AttachableDBFile)
 		    {
 			    return false;
 		    }

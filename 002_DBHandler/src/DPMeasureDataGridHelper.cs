@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using DalbeTorSPC.CLRClasses;
 
 namespace DBHandler
 {
@@ -69,7 +68,7 @@ namespace DBHandler
             }
         }
 
-        private DataGridStyles _dataGridStyle = DataGridStyles.VariableTransactionStyle;
+        private DataGridStyles _dataGridStyle = DataGridStyles.VariableTransaction;
         public DataGridStyles DataGridStyle
         {
             get { return _dataGridStyle; }
@@ -217,7 +216,7 @@ namespace DBHandler
         {
             get
             {
-                if (DataGridStyle == DataGridStyles.VariableTransactionStyle)
+                if (DataGridStyle == DataGridStyles.VariableTransaction)
                 {
                     if (CurrentRowObject == null)
                         return null;
@@ -236,7 +235,7 @@ namespace DBHandler
             {
                     if (!object.ReferenceEquals(CurrentDimension, value))
                     {
-                        if (DataGridStyle == DataGridStyles.VariableTransactionStyle)
+                        if (DataGridStyle == DataGridStyles.VariableTransaction)
                             CurrentRowObject = (value == null) ? null : DataGridRowObjects.FirstOrDefault(p => p.Variable == value);
                         else
                             CurrentColumnObject = (value == null) ? null : DataGridColumnObjects.FirstOrDefault(p => p.Variable == value);
@@ -252,7 +251,7 @@ namespace DBHandler
         {
             get
             {
-                if (DataGridStyle == DataGridStyles.VariableTransactionStyle)
+                if (DataGridStyle == DataGridStyles.VariableTransaction)
                 {
                     if (CurrentColumnObject == null)
                         return null;
@@ -281,7 +280,7 @@ namespace DBHandler
                 return;
 
             // set current row/column
-            if (DataGridStyle == DataGridStyles.VariableTransactionStyle)
+            if (DataGridStyle == DataGridStyles.VariableTransaction)
             {
                 _currentRowObject = DataGridRowObjects.FirstOrDefault(p => p.Variable == dimension);
                 _currentColumnObject = DataGridColumnObjects.FirstOrDefault(p => p.Transaction == sample);
@@ -352,7 +351,7 @@ namespace DBHandler
                         _currentRowObject = value;
 
                         // Send notifications
-                        if (DataGridStyle == DataGridStyles.VariableTransactionStyle)
+                        if (DataGridStyle == DataGridStyles.VariableTransaction)
                         {
                             SendPropertyChanged("CurrentDimension");
                             SendPropertyChanged("IsCurrentDimensionNotNull");
@@ -381,7 +380,7 @@ namespace DBHandler
                         _currentColumnObject = value;
 
                         // Send notifications
-                        if (DataGridStyle == DataGridStyles.VariableTransactionStyle)
+                        if (DataGridStyle == DataGridStyles.VariableTransaction)
                         {
                             SendPropertyChanged("CurrentTransaction");
                             SendPropertyChanged("CurrentSampleIndex");
@@ -578,7 +577,7 @@ namespace DBHandler
         /// </summary>
         public virtual void RefreshDataGridObjects()
         {
-            if (DataGridStyle == DataGridStyles.VariableTransactionStyle)
+            if (DataGridStyle == DataGridStyles.VariableTransaction)
                 RefreshDataGridObjects_VariableTransactionStyle();
             else
                 RefreshDataGridObjects_TransactionVariableStyle();

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Data.Common;
 using System.Globalization;
-using Net.DalbeTor.SOLLETIX.Datapage.Database;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 
 namespace DBHandler
@@ -146,8 +145,8 @@ namespace DBHandler
             }
             string sql = "Select [Status] from [User] where [Code]={0}";
             int? nStatus = this.ExecuteQuery<int?>(sql, userCode).FirstOrDefault<int?>();
-            UserStatus userStatus = Enum.IsDefined(typeof(UserStatus), nStatus ?? 0) ? (UserStatus)(nStatus ?? 0) : UserStatus.OK;
-            if (userStatus != UserStatus.OK)
+            UserStatus userStatus = Enum.IsDefined(typeof(UserStatus), nStatus ?? 0) ? (UserStatus)(nStatus ?? 0) : UserStatus.Normal;
+            if (userStatus != UserStatus.Normal)
             {
                 var err = "str" + userStatus.ToString();
                 ExceptionHandler.ThrowException(DPApplication.GetAppResource(err), true);
@@ -382,19 +381,15 @@ namespace DBHandler
             var ret = this.Transforms.Where(p => Math.Abs((p.Data00 ?? 0.0) - matrixArray[0, 0]) < 0.0001 && 
                 Math.Abs((p.Data01 ?? 0.0) - matrixArray[0, 1]) < 0.0001 &&
                 Math.Abs((p.Data02 ?? 0.0) - matrixArray[0, 2]) < 0.0001 &&
-                Math.Abs((p.Data03 ?? 0.0) - matrixArray[0, 3]) < 0.0001 &&
                 Math.Abs((p.Data10 ?? 0.0) - matrixArray[1, 0]) < 0.0001 && 
                 Math.Abs((p.Data11 ?? 0.0) - matrixArray[1, 1]) < 0.0001 &&
                 Math.Abs((p.Data12 ?? 0.0) - matrixArray[1, 2]) < 0.0001 &&
-                Math.Abs((p.Data13 ?? 0.0) - matrixArray[1, 3]) < 0.0001 &&
                 Math.Abs((p.Data20 ?? 0.0) - matrixArray[2, 0]) < 0.0001 &&
                 Math.Abs((p.Data21 ?? 0.0) - matrixArray[2, 1]) < 0.0001 &&
                 Math.Abs((p.Data22 ?? 0.0) - matrixArray[2, 2]) < 0.0001 &&
-                Math.Abs((p.Data23 ?? 0.0) - matrixArray[2, 3]) < 0.0001 &&
                 Math.Abs((p.Data30 ?? 0.0) - matrixArray[3, 0]) < 0.0001 &&
                 Math.Abs((p.Data31 ?? 0.0) - matrixArray[3, 1]) < 0.0001 &&
-                Math.Abs((p.Data32 ?? 0.0) - matrixArray[3, 2]) < 0.0001 &&
-                Math.Abs((p.Data33 ?? 0.0) - matrixArray[3, 3]) < 0.0001);
+                Math.Abs((p.Data32 ?? 0.0) - matrixArray[3, 2]) < 0.0001);
             return ret.FirstOrDefault();
         }
         public Transaction_Trace_Data GetTransactionTraceData(int nTransaction_SID, int nPartTraceNameSID)
@@ -1008,8 +1003,8 @@ namespace DBHandler
                 
                 return false;
             }
-            if (DatabaseOption.DatabaseType == DPDatabaseType.SQLEXPRESS_02 ||
-                DatabaseOption.DatabaseType == DPDatabaseType.SQLEXPRESS_03)
+            if (DatabaseOption.DatabaseType == DPDatabaseType.AttachableDBFile ||
+                DatabaseOption.DatabaseType == DPDatabaseType.LocalInstance)
             {
                 //init tcp protocol
                 if (!DPDatabaseOption.SQLExpressIsSupportingTCPProtocol())
@@ -1644,7 +1639,7 @@ namespace DBHandler
         public List<Variable> GetAllVariables(VariableSet vs, FDTypes fdType)
         {
             List<Variable> ret = new List<Variable>();
-            string fieldName = (fdType == FDTypes.FDT_FEATURE) ? "Feature_Name" : "Dimension_Name";
+            string fieldName = (fdType == FDTypes.Feature) ? "Feature_Name" : "Dimension_Name";
             string cmdText = string.Format(@"SELECT vr.* FROM Variable vr, Part_Dim_Feat pdf where pdf.part_sid={0} and pdf.sid=vr.part_dim_feature_sid ", vs.Part_SID);
             foreach (VariableSet_Variable vsv in vs.VariableSet_Variables_Observable)
             {
@@ -1679,7 +1674,7 @@ namespace DBHandler
         }
         public List<Variable> GetAllVariables(int part_SID, FDTypes fdType, string fdName, string variableName)
         {
-            string fieldName = (fdType == FDTypes.FDT_FEATURE) ? "Feature_Name" : "Dimension_Name";
+            string fieldName = (fdType == FDTypes.Feature) ? "Feature_Name" : "Dimension_Name";
             string cmdText = string.Format(@"SELECT vr.* FROM Variable vr, Part_Dim_Feat pdf where pdf.part_sid={0} and pdf.sid=vr.part_dim_feature_sid ", part_SID);
             List<object> args = new List<object>();
             if (string.IsNullOrEmpty(fdName) == false)
@@ -2026,7 +2021,7 @@ namespace DBHandler
                         {
                             ptTarget = new Part_Macro_Transaction();
                             ptTarget.Transaction = TargetTransaction;
-                            ptTarget.Part_Macro_SID = pmt.Part_Macro_SID;
+                            ptTarget.Macro_SID = pmt.Macro_SID;
                             Part_Macro_Transactions.InsertOnSubmit(ptTarget);
                         }
                     }

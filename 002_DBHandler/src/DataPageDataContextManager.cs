@@ -132,27 +132,27 @@ namespace DBHandler
                 if (cstpara != null && databaseType != null)
                 {
                     if (databaseType.ToString() == "Remote")
-                        databaseType = DPDatabaseType.Remote.ToString();
+                        databaseType = DPDatabaseType.StandardConnection.ToString();
                     else if (databaseType.ToString() == "Local")
-                        databaseType = DPDatabaseType.Local.ToString();
+                        databaseType = DPDatabaseType.LocalInstance.ToString();
                     result.ConnectionParam = cstpara.ToString();
-                    // Any other type string goes through ParseEnum, with SqlServer passed as the
-                    // fallback value.
-                    result.DatabaseType = (DPDatabaseType)DPApplication.ParseEnum(typeof(DPDatabaseType), databaseType.ToString(), DPDatabaseType.SqlServer, true);
+                    // Any other type string goes through ParseEnum, with StandardConnection passed as
+                    // the fallback value.
+                    result.DatabaseType = (DPDatabaseType)DPApplication.ParseEnum(typeof(DPDatabaseType), databaseType.ToString(), DPDatabaseType.StandardConnection, true);
                 }
-                else if (!System.Windows.Interop.BrowserInteropHelper.IsBrowserHosted && DPDatabaseOption.SQLExpressIsInstalled())
+                else if (!IsBrowserHosted && DPDatabaseOption.SQLExpressIsInstalled())
                 {
                     // Outside the browser, with SQL Express installed, the default is the demo
-                    // database file under the application data directory, opened as Local.
+                    // database file under the application data directory, opened as LocalInstance.
                     result.ConnectionParam = DPApplication.AppDataDirectory + "\\Database\\Demo.mdf";
-                    result.DatabaseType = DPDatabaseType.Local;
+                    result.DatabaseType = DPDatabaseType.LocalInstance;
                 }
                 else
                 {
-                    // Otherwise the option is Remote with an empty parameter, for the user to fill
-                    // in.
+                    // Otherwise the option is StandardConnection with an empty parameter, for the user
+                    // to fill in.
                     result.ConnectionParam = "";
-                    result.DatabaseType = DPDatabaseType.Remote;
+                    result.DatabaseType = DPDatabaseType.StandardConnection;
                 }
             }
             catch (Exception ex)
@@ -162,6 +162,14 @@ namespace DBHandler
             // On error the caller still gets an option, holding whatever was set before the
             // failure.
             return result;
+        }
+
+        /// <summary>
+        /// Kept apart so that reading a stored option needs no WPF.
+        /// </summary>
+        private static bool IsBrowserHosted
+        {
+            get { return System.Windows.Interop.BrowserInteropHelper.IsBrowserHosted; }
         }
 
         /// <summary>

@@ -67,7 +67,7 @@ namespace DBHandler {
     _hasLoaded = true;
     // get from database;
     var os = OptionSet.GetOptionSet("GeneralOptions",
-           OptionSetTypes.GlobalUserOption);
+           OptionSetTypes.GlobalUserOption, false);
     // With no option set, the value falls back to the default, and it still counts as loaded.
     var t = os != null?os.GetValue(Name, IDefaultValue):IDefaultValue;
     // The assignment is skipped only when the value is marked changed and the stored value already

@@ -109,7 +109,7 @@ namespace DBHandler {
                 Owner.FireImportingEvent(e);
                 // Handlers stop the load by changing State, and it is checked only after a whole
                 // row, so cancelling keeps the rows already read.
-                if(e.State != DynamicState.Active)
+                if(e.State != ImpEventStates.Running)
                     break;
             }
             cs = null;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Data.Linq.Mapping;
 using System.Collections.Generic;
-using Net.DalbeTor.SOLLETIX.Datapage.CLRClassesLib;
 
 namespace DBHandler
 {

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Net.DalbeTor.SOLLETIX.Datapage.CLRClassesLib;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 
 namespace DBHandler

@@ -1,5 +1,4 @@
 using System;
-using Net.DalbeTor.SOLLETIX.Datapage.CLRClasses;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 
 namespace DBHandler

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using CLRClassesLib;
 using System.Xml.Serialization;
 using System.Xml.Linq;
 using System.IO;

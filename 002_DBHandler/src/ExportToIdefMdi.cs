@@ -39,7 +39,7 @@ namespace DBHandler
             try
             {
                 // Create a document if necessay
-                var doc = File.Exists(fileName) ? System.Xml.Linq.XDocument.Load(fileName) : new System.Xml.Linq.XDocument();
+                var doc = System.IO.File.Exists(fileName) ? System.Xml.Linq.XDocument.Load(fileName) : new System.Xml.Linq.XDocument();
 
                 // Reset the root element content
                 var ele = doc.RetrieveElement("IDEF");

@@ -413,13 +413,13 @@ namespace DBHandler
 		private void attach_Users(User entity)
 		{
 			this.SendPropertyChanging();
-			entity.File = this;
+			entity.Photo = this;
 		}
 		
 		private void detach_Users(User entity)
 		{
 			this.SendPropertyChanging();
-			entity.File = null;
+			entity.Photo = null;
 		}
 		
 		private void attach_Transaction_Datas(Transaction_Data entity)

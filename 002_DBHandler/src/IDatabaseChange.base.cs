@@ -1,5 +1,4 @@
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using UpdateDatabase;
 
 namespace DBHandler
 {

@@ -116,13 +116,17 @@ namespace DBHandler
             if (_lastEventArgs != null)
                 FireEndImportingEvent(_lastEventArgs, isLastStep);
         }
+        public void FireEndImportingEvent(ImpEventArgs e)
+        {
+            FireEndImportingEvent(e, false);
+        }
         public void FireEndImportingEvent(ImpEventArgs e, bool isLastStep)
         {
             _lastEventArgs = e;
             e.IsLast = isLastStep;
             // An Error or cancel state set earlier is kept; only an untouched state becomes
             // Finished.
-            if (e.State == ImpEventStates.None)
+            if (e.State == ImpEventStates.Running)
                 e.State = ImpEventStates.Finished;
             if (_endImporingEvent != null) _endImporingEvent(this, e);
         }
@@ -388,7 +392,7 @@ namespace DBHandler
                 return false;
             // Connect to a existing datasource
             DPDatabaseOption connPrp = new DPDatabaseOption();
-            connPrp.DatabaseType = DPDatabaseType.SQLServer;
+            connPrp.DatabaseType = DPDatabaseType.StandardConnection;
             connPrp.ConnectionParam = datasourceName;
             if (string.IsNullOrEmpty(connPrp.GetConnectionString()))
                 return false;
@@ -469,8 +473,8 @@ namespace DBHandler
                     string s = ReadLineFrom(sr);
                     int lineIdx = 0;
                     // The same eArg is handed to every handler, so a handler that sets State to
-                    // anything but None stops the loading loop.
-                    while (s != null && eArg.State == ImpEventStates.None)
+                    // anything but Running stops the loading loop.
+                    while (s != null && eArg.State == ImpEventStates.Running)
                     {
                         // Blank lines and lines starting with CommentFlag are skipped but still
                         // count in lineIdx.
@@ -507,7 +511,7 @@ namespace DBHandler
                                     {
                                         eArg.Current = sr.BaseStream.Position;
                                         FireImportingEvent(eArg);
-                                        if (eArg.State != ImpEventStates.None)
+                                        if (eArg.State != ImpEventStates.Running)
                                             break;
                                     }
 
@@ -522,7 +526,7 @@ namespace DBHandler
                     EndLoadFrom();
 
                     // State stays as a handler set it on cancel; it becomes Finished only if still
-                    // None.
+                    // Running.
                     FireEndImportingEvent(eArg, false);
                 }
                 // LoadFrom is started on a worker thread by ValidateData, so these notifications
@@ -580,7 +584,7 @@ namespace DBHandler
                 dlg.PerformResult = ImportDataDlg.PerformResults.Performing;
                 return ValidateDataResults.PassNeedLoadData;
             }
-            return ValidateDataResults.Pass;
+            return ValidateDataResults.OK;
         }
         public virtual bool InitializeData(ImportDataDlg dlg)
         {

@@ -504,19 +504,19 @@ namespace DBHandler
                         string strError = DPApplication.GetAppResource("strError");
                         MessageBox.Show(strInputDumpFile, strError);
                         cbSelectFiles.Focus();
-                        return ValidateDataResults.ValidateFail;
+                        return ValidateDataResults.Fail;
                     }
-                    else if (SelectImportFiles.Where(p => !File.Exists(p)).ToList().Count > 0)
+                    else if (SelectImportFiles.Where(p => !System.IO.File.Exists(p)).ToList().Count > 0)
                     {
                         string strError = DPApplication.GetAppResource("strError");
                         StringBuilder sb = new StringBuilder();
                         foreach (var item in SelectImportFiles)
                         {
-                            if (!File.Exists(item)) { sb.Append(item + ";"); }
+                            if (!System.IO.File.Exists(item)) { sb.Append(item + ";"); }
                         }
                         MessageBox.Show(string.Format(DPApplication.GetAppResource("strFileNotExist"), sb.ToString()), strError);
                         cbSelectFiles.Focus();
-                        return ValidateDataResults.ValidateFail;
+                        return ValidateDataResults.Fail;
                     }
                     else
                     {
@@ -555,11 +555,11 @@ namespace DBHandler
             // GlobalSettings root gives null, the same result as a format with no saved template.
             try
             {
-                if (!File.Exists(GlobalSettingsFileName) && File.Exists(string.Format("{0}\\GlobalSettings.xml", DPApplication.CurrentDirectory)))
+                if (!System.IO.File.Exists(GlobalSettingsFileName) && System.IO.File.Exists(string.Format("{0}\\GlobalSettings.xml", DPApplication.CurrentDirectory)))
                 {
-                    File.Copy(string.Format("{0}\\GlobalSettings.xml", DPApplication.CurrentDirectory), GlobalSettingsFileName);
+                    System.IO.File.Copy(string.Format("{0}\\GlobalSettings.xml", DPApplication.CurrentDirectory), GlobalSettingsFileName);
                 }
-                if (!File.Exists(GlobalSettingsFileName))
+                if (!System.IO.File.Exists(GlobalSettingsFileName))
                 {
                     return null;
                 }
@@ -940,7 +940,7 @@ namespace DBHandler
                 // Reads or creates GlobalSettings.xml and writes the format's settings into the
                 // element returned by RetrieveElement for its KeyName. PropertiesElement then
                 // points at that element, so a later template lookup sees a non-null element.
-                var file = File.Exists(GlobalSettingsFileName) ? XDocument.Load(GlobalSettingsFileName) : new XDocument();
+                var file = System.IO.File.Exists(GlobalSettingsFileName) ? XDocument.Load(GlobalSettingsFileName) : new XDocument();
                 var globalSettings = XMLFile.RetrieveElement(file, "GlobalSettings");
                 SelectedImportDataImp.SaveProperties(XMLFile.RetrieveElement(globalSettings, SelectedImportDataImp.KeyName));
                 SelectedImportDataImp.PropertiesElement

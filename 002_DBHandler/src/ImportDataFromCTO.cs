@@ -46,7 +46,7 @@ namespace DBHandler
                 base.LoadFrom(coreviewXml);
                 // The temporary XML is deleted only after the base import returns; if the import
                 // throws, the file stays.
-                File.Delete(coreviewXml);
+                System.IO.File.Delete(coreviewXml);
             }
         }
     }

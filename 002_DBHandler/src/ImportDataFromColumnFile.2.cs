@@ -207,7 +207,7 @@ namespace DBHandler
         /// <summary>
         /// New columns start as skipped.
         /// </summary>
-        private MapStyles _type = MapStyles.SkipProfibus;
+        private MapStyles _type = MapStyles.Skip;
 
         private int _index = -1;
         
@@ -235,21 +235,21 @@ namespace DBHandler
         {
             get
             {
-                return Type == MapStyles.FixProfibus;
+                return Type == MapStyles.Fixed;
             }
         }
         public bool IsTrace
         {
             get
             {
-                return Type == MapStyles.TraceProfibus;
+                return Type == MapStyles.Free;
             }
         }
         public bool IsSkip
         {
             get
             {
-                return Type == MapStyles.SkipProfibus;
+                return Type == MapStyles.Skip;
             }
         }
         public MapStyles Type

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using Net.DalbeTor.SOLLETIX.Datapage.MESModel;
 using System.Data;
 using System.Data.Common;
 using System.Xml.Linq;
@@ -276,12 +275,12 @@ namespace DBHandler
                     if (i < DefaultFixedColumns.Count() - 2)
                     {
                         col.MappedFieldName = DefaultFixedColumns[i];
-                        col.Type = MapStyles.Default;
+                        col.Type = MapStyles.Fixed;
                     }
                     else
                     {
                         col.MappedFieldName = null;
-                        col.Type = MapStyles.UnKnown;
+                        col.Type = MapStyles.Skip;
                     }
                 }
                 else
@@ -304,14 +303,14 @@ namespace DBHandler
 
                     if (col.MappedFieldName != null)
                     {
-                        col.Type = MapStyles.Default;
+                        col.Type = MapStyles.Fixed;
                     }
                     else
                     {
                         // An unknown header keeps its own text as the mapped name, so it can later
                         // clash with another column that has the same text.
                         col.MappedFieldName = col.OrignalFieldName;
-                        col.Type = MapStyles.Customize;
+                        col.Type = MapStyles.Free;
                     }
                 }
                 _originColumns.Add(col);
@@ -401,25 +400,25 @@ namespace DBHandler
                         // Values outside the four handled kinds are skipped silently.
                         AdditionOps ops = (AdditionOps)TypeDescriptor.GetConverter(typeof(AdditionOps)).ConvertFromInvariantString(
                             XMLFile.ReadAttributeValue(lstEleColumns[i], "AdditionOp", default(AdditionOps).ToString()));
-                        if (ops == AdditionOps.AdditionConst)
+                        if (ops == AdditionOps.Const)
                         {
                             CFColumnInfo col = new CFColumnConst(this);
                             col.LoadProperties(lstEleColumns[i]);
                             _columnOPs.Add(col);
                         }
-                        else if (ops == AdditionOps.AdditionMerge)
+                        else if (ops == AdditionOps.Merge)
                         {
                             CFColumnInfo col = new CFColumnMerge(this);
                             col.LoadProperties(lstEleColumns[i]);
                             _columnOPs.Add(col);
                         }
-                        else if (ops == AdditionOps.AdditionSplitBySeparator)
+                        else if (ops == AdditionOps.SplitBySeparator)
                         {
                             CFColumnInfo col = new CFColumnSplitBySeparator(this);
                             col.LoadProperties(lstEleColumns[i]);
                             _columnOPs.Add(col);
                         }
-                        else if (ops == AdditionOps.AdditionSplitByCharCount)
+                        else if (ops == AdditionOps.SplitByCharCount)
                         {
                             CFColumnInfo col = new CFColumnSplitByCharCount(this);
                             col.LoadProperties(lstEleColumns[i]);
@@ -516,17 +515,17 @@ namespace DBHandler
                     if ((PartColumn == null && HeadRowCount == 0) || AXISColumn == null || MEASUREDColumnList.Count == 0)
                     {
                         ExceptionHandler.ThrowException("These columns (Part, Axis and Measured) must be set.", true);
-                        return ValidateDataResults.InvalidateStep;
+                        return ValidateDataResults.Fail;
                     }
                     if (FeatureNameColumn == null && DimensionNameColumn == null)
                     {
                         ExceptionHandler.ThrowException("At least one of these two columns (FeatureName and DimensionName) must be set.", true);
-                        return ValidateDataResults.InvalidateStep;
+                        return ValidateDataResults.Fail;
                     }
                     if (DATETIMEColumn == null && (DATEColumn == null || TIMEColumn == null) && HeadRowCount == 0)
                     {
                         ExceptionHandler.ThrowException("Column DateTime or Columns (Date and Time) must be set.", true);
-                        return ValidateDataResults.InvalidateStep;
+                        return ValidateDataResults.Fail;
                     }
 
                     // MEASURED is the only field allowed on more than one column; every other
@@ -538,7 +537,7 @@ namespace DBHandler
                         if (col != MEASUREDColumnList.FirstOrDefault().MappedFieldName && Columns.Where(p => p.MappedFieldName == col).Count() > 1)
                         {
                             ExceptionHandler.ThrowException(string.Format("Column {0} are set twice.", col), true);
-                            return ValidateDataResults.InvalidateStep;
+                            return ValidateDataResults.Fail;
                         }
                     }
 
@@ -606,7 +605,7 @@ namespace DBHandler
                         {
                             var ci = Columns[i];
                             var col2 = new GridViewColumn();
-                            if (ci.Type == MapStyles.Default || ci.Type == MapStyles.Customize)
+                            if (ci.Type == MapStyles.Fixed || ci.Type == MapStyles.Free)
                             {
                                 col2.Header = string.Format("{0}\r\n({1})", ci.MappedFieldName, ci.Type.ToString());
                             }

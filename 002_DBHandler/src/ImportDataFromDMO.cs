@@ -200,7 +200,7 @@ namespace DBHandler
         public override ValidateDataResults ValidateData(ImportDataDlg dlg)
         {
             ValidateDataResults result = base.ValidateData(dlg);
-            if (result != ValidateDataResults.Pass)
+            if (result != ValidateDataResults.OK)
             {
                 return result;
             }
@@ -333,7 +333,7 @@ namespace DBHandler
                 // When the lock cannot be taken, nothing is imported. The finally block still
                 // calls UnlockAllTables on every exit path, including early returns and
                 // exceptions.
-                if (!DBHandler.DB.LockAllTables("Import Tool"))
+                if (!this.DB.LockAllTables("Import Tool"))
                 {
                     return;
                 }
@@ -364,11 +364,11 @@ namespace DBHandler
                 }
 
                 // The log entry is written only when all six steps succeed.
-                DBHandler.DB.AddLog(string.Format("Import Data : {0}", this.Title));
+                this.DB.AddLog(string.Format("Import Data : {0}", this.Title));
             }
             finally
             {
-                DBHandler.DB.UnlockAllTables();
+                this.DB.UnlockAllTables();
             }
         }
 
@@ -737,8 +737,8 @@ namespace DBHandler
 
                         this._part.Part_Name = this.RetrievePartName;
                         this._part.Description = null;
-                        DBHandler.DB.Parts.InsertOnSubmit(this._part);
-                        DBHandler.DB.SubmitChanges();
+                        this.DB.Parts.InsertOnSubmit(this._part);
+                        this.DB.SubmitChanges();
                     }
                 }
                 else if (this.RetrievePartMode == RetrievePartModes.Existing)
@@ -772,8 +772,8 @@ namespace DBHandler
 
                         this._part.Part_Name = this.PartOutfilObject.DMOTraceValue;
                         this._part.Description = null;
-                        DBHandler.DB.Parts.InsertOnSubmit(this._part);
-                        DBHandler.DB.SubmitChanges();
+                        this.DB.Parts.InsertOnSubmit(this._part);
+                        this.DB.SubmitChanges();
                     }
                 }
 
@@ -854,8 +854,8 @@ namespace DBHandler
                 this._transaction = new Transaction();
                 this._transaction.Part = this._part;
                 this._transaction.Transaction_Date = transactionDateTime;
-                DBHandler.DB.Transactions.InsertOnSubmit(this._transaction);
-                DBHandler.DB.SubmitChanges();
+                this.DB.Transactions.InsertOnSubmit(this._transaction);
+                this.DB.SubmitChanges();
 
                 // The transaction is added to TransactionImported after it has been submitted, so
                 // it already has its key.
@@ -917,7 +917,7 @@ namespace DBHandler
                         pttn.Part = this._part;
                         pttn.Trace_Name = lo.DMOTraceName;
                         pttn.CommandIndex = lo.Index;
-                        DBHandler.DB.Part_Trace_Names.InsertOnSubmit(pttn);
+                        this.DB.Part_Trace_Names.InsertOnSubmit(pttn);
                     }
 
                     // Trace values are shared per part by their exact text, across every trace
@@ -928,7 +928,7 @@ namespace DBHandler
                         tv = new Trace_Value();
                         tv.Part = this._part;
                         tv.Trace_Value1 = lo.DMOTraceValue;
-                        DBHandler.DB.Trace_Values.InsertOnSubmit(tv);
+                        this.DB.Trace_Values.InsertOnSubmit(tv);
                     }
 
                     // Prevents two identical name/value pairs in one file from creating duplicate
@@ -940,14 +940,14 @@ namespace DBHandler
                         ttd.Transaction = this._transaction;
                         ttd.Part_Trace_Name = pttn;
                         ttd.Trace_Value = tv;
-                        DBHandler.DB.Transaction_Trace_Datas.InsertOnSubmit(ttd);
+                        this.DB.Transaction_Trace_Datas.InsertOnSubmit(ttd);
                     }
 
                     impArgs.Current += 1;
                     this.FireImportingEvent(impArgs);
                     // When a listener changes the state, for example to cancel, the loop stops.
                     // Rows queued so far are still submitted below.
-                    if (impArgs.State != ImpEventStates.Ready)
+                    if (impArgs.State != ImpEventStates.Running)
                     {
                         break;
                     }
@@ -955,7 +955,7 @@ namespace DBHandler
 
                 // One submit per step. An exception in the loop therefore discards only this
                 // step's queued rows, not the rows submitted by earlier steps.
-                DBHandler.DB.SubmitChanges();
+                this.DB.SubmitChanges();
 
                 this.FireEndImportingEvent(impArgs, false);
                 return true;
@@ -1002,7 +1002,7 @@ namespace DBHandler
                         part_Alignment.Part = this._part;
                         part_Alignment.Name = lo.ValuePairs["Alignment_Name"].ToString();
                         part_Alignment.CommandIndex = lo.Index;
-                        DBHandler.DB.Part_Alignments.InsertOnSubmit(part_Alignment);
+                        this.DB.Part_Alignments.InsertOnSubmit(part_Alignment);
 
                         // Row 0 holds the offset and rows 1 to 3 hold the primary, secondary and
                         // tertiary axes, as I, J, K in columns 0 to 2. These are direct casts, so
@@ -1020,20 +1020,20 @@ namespace DBHandler
                         transform.Data30 = (double)lo.ValuePairs["TertiaryAxis.I"];
                         transform.Data31 = (double)lo.ValuePairs["TertiaryAxis.J"];
                         transform.Data32 = (double)lo.ValuePairs["TertiaryAxis.K"];
-                        DBHandler.DB.Transforms.InsertOnSubmit(transform);
+                        this.DB.Transforms.InsertOnSubmit(transform);
 
                         part_Alignment.Transform1 = transform;
                     }
 
                     impArgs.Current += 1;
                     this.FireImportingEvent(impArgs);
-                    if (impArgs.State != ImpEventStates.Ready)
+                    if (impArgs.State != ImpEventStates.Running)
                     {
                         break;
                     }
                 }
 
-                DBHandler.DB.SubmitChanges();
+                this.DB.SubmitChanges();
 
                 this.FireEndImportingEvent(impArgs, false);
                 return true;
@@ -1092,12 +1092,12 @@ namespace DBHandler
                         pf.Feature_Type = (int)lo.ValuePairs["Feature_Type"];
                         pf.Feature_Name = lo.ValuePairs["Feature_Name"].ToString();
                         pf.CommandIndex = lo.Index;
-                        DBHandler.DB.Part_Features.InsertOnSubmit(pf);
+                        this.DB.Part_Features.InsertOnSubmit(pf);
                     }
                     if (pf.Part_Feature_Ext == null)
                     {
                         pf.Part_Feature_Ext = new Part_Feature_Ext();
-                        DBHandler.DB.Part_Feature_Exts.InsertOnSubmit(pf.Part_Feature_Ext);
+                        this.DB.Part_Feature_Exts.InsertOnSubmit(pf.Part_Feature_Ext);
                     }
 
                     // The alignment in effect is the last alignment statement with a lower Index
@@ -1137,13 +1137,13 @@ namespace DBHandler
 
                     impArgs.Current += 1;
                     this.FireImportingEvent(impArgs);
-                    if (impArgs.State != ImpEventStates.Ready)
+                    if (impArgs.State != ImpEventStates.Running)
                     {
                         break;
                     }
                 }
 
-                DBHandler.DB.SubmitChanges();
+                this.DB.SubmitChanges();
 
                 this.FireEndImportingEvent(impArgs, false);
                 return true;
@@ -1164,11 +1164,11 @@ namespace DBHandler
         /// </summary>
         private void UpdateFeatureCentroid(Part_Feature feature, double x, double y, double z)
         {
-            feature.Part_Feature_Ext.Point3D = DBHandler.DB.GetPoint3D(x, y, z);
+            feature.Part_Feature_Ext.Point3D = this.DB.GetPoint3D(x, y, z);
             if (feature.Part_Feature_Ext.Point3D == null)
             {
                 feature.Part_Feature_Ext.Point3D = new Point3D();
-                DBHandler.DB.Point3Ds.InsertOnSubmit(feature.Part_Feature_Ext.Point3D);
+                this.DB.Point3Ds.InsertOnSubmit(feature.Part_Feature_Ext.Point3D);
 
                 feature.Part_Feature_Ext.Point3D.X = x;
                 feature.Part_Feature_Ext.Point3D.Y = y;
@@ -1177,11 +1177,11 @@ namespace DBHandler
         }
         private void UpdateFeatureStartPoint(Part_Feature feature, double x, double y, double z)
         {
-            feature.Part_Feature_Ext.Point3D2 = DBHandler.DB.GetPoint3D(x, y, z);
+            feature.Part_Feature_Ext.Point3D2 = this.DB.GetPoint3D(x, y, z);
             if (feature.Part_Feature_Ext.Point3D2 == null)
             {
                 feature.Part_Feature_Ext.Point3D2 = new Point3D();
-                DBHandler.DB.Point3Ds.InsertOnSubmit(feature.Part_Feature_Ext.Point3D2);
+                this.DB.Point3Ds.InsertOnSubmit(feature.Part_Feature_Ext.Point3D2);
 
                 feature.Part_Feature_Ext.Point3D2.X = x;
                 feature.Part_Feature_Ext.Point3D2.Y = y;
@@ -1190,11 +1190,11 @@ namespace DBHandler
         }
         private void UpdateFeatureEndPoint(Part_Feature feature, double x, double y, double z)
         {
-            feature.Part_Feature_Ext.Point3D1 = DBHandler.DB.GetPoint3D(x, y, z);
+            feature.Part_Feature_Ext.Point3D1 = this.DB.GetPoint3D(x, y, z);
             if (feature.Part_Feature_Ext.Point3D1 == null)
             {
                 feature.Part_Feature_Ext.Point3D1 = new Point3D();
-                DBHandler.DB.Point3Ds.InsertOnSubmit(feature.Part_Feature_Ext.Point3D1);
+                this.DB.Point3Ds.InsertOnSubmit(feature.Part_Feature_Ext.Point3D1);
 
                 feature.Part_Feature_Ext.Point3D1.X = x;
                 feature.Part_Feature_Ext.Point3D1.Y = y;
@@ -1205,11 +1205,11 @@ namespace DBHandler
         {
             // Matching uses exact double equality, so a vector that differs in its last digit gets
             // its own row.
-            feature.Part_Feature_Ext.Vector3D = DBHandler.DB.Vector3Ds.FirstOrDefault(p => p.I == i && p.J == j && p.K == k);
+            feature.Part_Feature_Ext.Vector3D = this.DB.Vector3Ds.FirstOrDefault(p => p.I == i && p.J == j && p.K == k);
             if (feature.Part_Feature_Ext.Vector3D == null)
             {
                 feature.Part_Feature_Ext.Vector3D = new Vector3D();
-                DBHandler.DB.Vector3Ds.InsertOnSubmit(feature.Part_Feature_Ext.Vector3D);
+                this.DB.Vector3Ds.InsertOnSubmit(feature.Part_Feature_Ext.Vector3D);
 
                 feature.Part_Feature_Ext.Vector3D.I = i;
                 feature.Part_Feature_Ext.Vector3D.J = j;
@@ -1259,12 +1259,12 @@ namespace DBHandler
                         {
                             pdf.Feature_Name = lo.ReferenceFeature1LineObject.ValuePairs["Feature_Name"].ToString();
                         }
-                        DBHandler.DB.Part_Dim_Feats.InsertOnSubmit(pdf);
+                        this.DB.Part_Dim_Feats.InsertOnSubmit(pdf);
                     }
                     if (pdf.Part_Dim_Feat_Ext == null)
                     {
                         pdf.Part_Dim_Feat_Ext = new Part_Dim_Feat_Ext();
-                        DBHandler.DB.Part_Dim_Feat_Exts.InsertOnSubmit(pdf.Part_Dim_Feat_Ext);
+                        this.DB.Part_Dim_Feat_Exts.InsertOnSubmit(pdf.Part_Dim_Feat_Ext);
                     }
                     if (pdf.Part_Dim_Feat_Ext != null)
                     {
@@ -1306,7 +1306,7 @@ namespace DBHandler
                         var.Part_Dim_Feat = pdf;
                         var.Variable_Name = lo.ValuePairs["Variable_Name"].ToString();
                         var.Description = lo.Text;
-                        DBHandler.DB.Variables.InsertOnSubmit(var);
+                        this.DB.Variables.InsertOnSubmit(var);
 
                         // A variable that was only just created has no nominals yet, so this
                         // always creates the unnamed nominal row.
@@ -1315,7 +1315,7 @@ namespace DBHandler
                         {
                             vn = new Variable_Nominal();
                             vn.Variable = var;
-                            DBHandler.DB.Variable_Nominals.InsertOnSubmit(vn);
+                            this.DB.Variable_Nominals.InsertOnSubmit(vn);
                         }
                         if (lo.NominalLineObject != null)
                         {
@@ -1368,19 +1368,19 @@ namespace DBHandler
                                 td.Data_Value = (double)lo.ValuePairs["Deviation"];
                             }
                         }
-                        DBHandler.DB.Transaction_Datas.InsertOnSubmit(td);
+                        this.DB.Transaction_Datas.InsertOnSubmit(td);
                     }
                     #endregion
 
                     impArgs.Current += 1;
                     this.FireImportingEvent(impArgs);
-                    if (impArgs.State != ImpEventStates.Ready)
+                    if (impArgs.State != ImpEventStates.Running)
                     {
                         break;
                     }
                 }
 
-                DBHandler.DB.SubmitChanges();
+                this.DB.SubmitChanges();
 
                 this.FireEndImportingEvent(impArgs, true);
                 return true;

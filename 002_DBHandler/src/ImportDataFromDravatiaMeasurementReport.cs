@@ -8,13 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using System.Xml.Linq;
-using Net.DalbeTor.SOLLETIX.Datapage.CLRClassesHelper;
-using Net.DalbeTor.SOLLETIX.Datapage.CLRClassesHelper.DB;
-using Net.DalbeTor.SOLLETIX.Datapage.DB;
-using Net.DalbeTor.SOLLETIX.Datapage.DLL;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using Net.DalbeTor.SOLLETIX.Datapage.HelperLib.DB;
-using Net.DalbeTor.SOLLETIX.Datapage.HelperLib.Sys;
 namespace DBHandler
 {
     public class ImportDataFromDravatiaMeasurementReport : ImportDataBasic
@@ -85,7 +79,7 @@ namespace DBHandler
         {
             try
             {
-                string html = (this.FileEncodingInfo.EncodingInfo != null) ? File.ReadAllText(szFile.ToString(), this.FileEncodingInfo.EncodingInfo.GetEncoding()) : File.ReadAllText(szFile.ToString());
+                string html = (this.FileEncodingInfo.EncodingInfo != null) ? System.IO.File.ReadAllText(szFile.ToString(), this.FileEncodingInfo.EncodingInfo.GetEncoding()) : System.IO.File.ReadAllText(szFile.ToString());
                 if (String.IsNullOrEmpty(html) == false)
                 {
                     // Hexadecimal character references with two digits are stripped so the XML
@@ -346,9 +340,9 @@ namespace DBHandler
 
                     iea.Current++;
                     this.FireImportingEvent(iea);
-                    // Any state other than Normal, as a cancel set by an event handler, stops the
+                    // Any state other than Running, as a cancel set by an event handler, stops the
                     // loop; the rows done so far are still submitted below.
-                    if (iea.State != ImpEventStates.Normal)
+                    if (iea.State != ImpEventStates.Running)
                     {
                         break;
                     }
@@ -404,10 +398,10 @@ namespace DBHandler
 
             // The nominal with a null Name is the default entry; its tolerances are overwritten on
             // every import.
-            Net.DalbeTor.SOLLETIX.Datapage.DB.Variable_Nominal variable_Nominal = variable.Variable_Nominals.Where(p => p.Name == null).FirstOrDefault();
+            Variable_Nominal variable_Nominal = variable.Variable_Nominals.Where(p => p.Name == null).FirstOrDefault();
             if (variable_Nominal == null)
             {
-                variable_Nominal = new Net.DalbeTor.SOLLETIX.Datapage.DB.Variable_Nominal();
+                variable_Nominal = new Variable_Nominal();
                 variable_Nominal.Variable = variable;
                 this.DB.Variable_Nominals.InsertOnSubmit(variable_Nominal);
             }
@@ -501,10 +495,10 @@ namespace DBHandler
                             DB.Variables.InsertOnSubmit(variable);
                         }
 
-                        Net.DalbeTor.SOLLETIX.Datapage.DB.Variable_Nominal variable_Nominal = variable.Variable_Nominals.Where(p => p.Name == null).FirstOrDefault();
+                        Variable_Nominal variable_Nominal = variable.Variable_Nominals.Where(p => p.Name == null).FirstOrDefault();
                         if (variable_Nominal == null)
                         {
-                            variable_Nominal = new Net.DalbeTor.SOLLETIX.Datapage.DB.Variable_Nominal();
+                            variable_Nominal = new Variable_Nominal();
                             variable_Nominal.Variable = variable;
                             this.DB.Variable_Nominals.InsertOnSubmit(variable_Nominal);
                         }
@@ -524,7 +518,7 @@ namespace DBHandler
                     }
                     iea.Current++;
                     this.FireImportingEvent(iea);
-                    if (iea.State != ImpEventStates.Normal)
+                    if (iea.State != ImpEventStates.Running)
                     {
                         break;
                     }

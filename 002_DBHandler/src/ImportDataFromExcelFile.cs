@@ -214,7 +214,7 @@ namespace DBHandler
                         args.Current = i;
                         FireImportingEvent(args);
                         //
-                        if (args.State != ImpEventStates.NoError)
+                        if (args.State != ImpEventStates.Running)
                             break;
 
                         prevObj = line;
@@ -261,7 +261,7 @@ namespace DBHandler
         public override ValidateDataResults ValidateData(ImportDataDlg dlg)
         {
             ValidateDataResults result = base.ValidateData(dlg);
-            if (ValidateDataResults.NoError != result)
+            if (ValidateDataResults.OK != result)
                 return result;
 
             // Step 3 is the cell mapping step; part name and date are required there, while time
@@ -271,7 +271,7 @@ namespace DBHandler
                 if (!PartNameMap.IsAvailable || !DateMap.IsAvailable)
                 {
                     ExceptionHandler.ThrowException("The PartName, Date must be set.", true);
-                    result = ValidateDataResults.Failed;
+                    result = ValidateDataResults.Fail;
                 }
             }
             return result;

@@ -18,7 +18,6 @@ using Forms = System.Windows.Forms;
 
 
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using Net.DalbeTor.SOLLETIX.Datapage.UserControls;
 
 namespace DBHandler
 {
@@ -61,7 +60,7 @@ namespace DBHandler
         public override ValidateDataResults ValidateData(ImportDataDlg dlg)
         {
             ValidateDataResults bRslt = base.ValidateData(dlg);
-            if (bRslt != ValidateDataResults.Passed)
+            if (bRslt != ValidateDataResults.OK)
             {
                 return bRslt;
             }
@@ -76,7 +75,7 @@ namespace DBHandler
                     Forms.MessageBox.Show(szMsg, szCaption);
                     dlg.lstParts.Focus();
 
-                    return ValidateDataResults.Failed;
+                    return ValidateDataResults.Fail;
                 }
 
                 for (int i = 0; i < dlg.lstParts.Items.Count; i++)
@@ -122,7 +121,7 @@ namespace DBHandler
                 }
             }
 
-            return ValidateDataResults.Passed;
+            return ValidateDataResults.OK;
         }
         
         /// <summary>
@@ -309,7 +308,7 @@ namespace DBHandler
 
 
                         string sLine = ReadLineFrom(reader);
-                        while (sLine != null && args.State == ImpEventStates.Continue)
+                        while (sLine != null && args.State == ImpEventStates.Running)
                         {
                             if (!string.IsNullOrEmpty(sLine.Trim()))
                             {
@@ -344,7 +343,7 @@ namespace DBHandler
                                     // After a cancel, the loop still falls through to
                                     // SubmitChanges and reports a successful end. Everything
                                     // queued up to this point is kept.
-                                    if (args.State != ImpEventStates.Continue) break;
+                                    if (args.State != ImpEventStates.Running) break;
                                 }
                             }
 

@@ -216,7 +216,7 @@ namespace DBHandler
         public override ValidateDataResults ValidateData(ImportDataDlg dlg)
         {
             ValidateDataResults ret = base.ValidateData(dlg);
-            if (ret != ValidateDataResults.Success)
+            if (ret != ValidateDataResults.OK)
             {
                 return ret;
             }
@@ -227,13 +227,13 @@ namespace DBHandler
                 if (HeaderLineCount < 0 || HeaderLineCount >= this.LineObjects.Count())
                 {
                     ExceptionHandler.ThrowException("Header Lines has not been specified.", true);
-                    ret = ValidateDataResults.Failure;
+                    ret = ValidateDataResults.Fail;
                 }
                  // KeyWordNo is a zero-based column index.
                  if (KeyWordNo < 0 || KeyWordNo >= MaxColumns)
                 {
                     ExceptionHandler.ThrowException("Keyword Column has not been specified.", true);
-                    ret = ValidateDataResults.Failure;
+                    ret = ValidateDataResults.Fail;
                 }
             }
             else if (dlg.CurrentStep == 4)     //Edit Product Type Mapping
@@ -241,7 +241,7 @@ namespace DBHandler
                 if (CurrentProduct == null)
                 {
                     ExceptionHandler.ThrowException("There is not defined product map to this file.", true);
-                    ret = ValidateDataResults.Failure;
+                    ret = ValidateDataResults.Fail;
                 }
             }
             return ret;

@@ -158,7 +158,7 @@ namespace DBHandler
         {
             ValidateDataResults ret = base.ValidateData(dlg);
 
-            if (ret != ValidateDataResults.ok)
+            if (ret != ValidateDataResults.OK)
                 return ret;
 
 
@@ -169,7 +169,7 @@ namespace DBHandler
                     this.ColumnNameRow >= this.LineObjects.Count())
                 {
                     ExceptionHandler.ThrowException(string.Format("ColumnName Rows has not been specified."), true);
-                    ret = ValidateDataResults.error;
+                    ret = ValidateDataResults.Fail;
                 }
             }
             else if (dlg.CurrentStep == 4)
@@ -177,7 +177,7 @@ namespace DBHandler
                 if (this.CurrentProduct == null)
                 {
                     ExceptionHandler.ThrowException("There is not defined product map to this file.", true);
-                    ret = ValidateDataResults.error;
+                    ret = ValidateDataResults.Fail;
                 }
             }
             return ret;

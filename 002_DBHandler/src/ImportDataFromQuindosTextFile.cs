@@ -142,7 +142,7 @@ namespace DBHandler
             {
                 // An existing settings file is loaded first so its other content is written back
                 // with it.
-                XDocument xd = File.Exists(xmlFile) ? XDocument.Load(xmlFile) : new XDocument();
+                XDocument xd = System.IO.File.Exists(xmlFile) ? XDocument.Load(xmlFile) : new XDocument();
                 XElement ele = XMLFile.RetrieveElement(xd, "QuindosProduct");
                 SaveProperties(ele);
                 xd.Save(xmlFile);

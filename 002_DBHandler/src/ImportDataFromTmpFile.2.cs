@@ -127,7 +127,7 @@ namespace DBHandler
         public override ValidateDataResults ValidateData(ImportDataDlg dlg)
         {
             ValidateDataResults result = base.ValidateData(dlg);
-            if (result != ValidateDataResults.NoEffect)
+            if (result != ValidateDataResults.OK)
             {
                 return result;
             }
@@ -136,7 +136,7 @@ namespace DBHandler
                 if (Parts.Where(p => p.IsSelected == true).Count() < 1)
                 {
                     ExceptionHandler.ThrowException(DPApplication.GetAppResource("strDataImportTmpPartError"), true);
-                    result = ValidateDataResults.Invalid;
+                    result = ValidateDataResults.Fail;
                 }
             }
             else if (dlg.CurrentStep == 4)
@@ -144,7 +144,7 @@ namespace DBHandler
                 if (Transactions.Where(p => p.IsSelected == true).Count() < 1)
                 {
                     ExceptionHandler.ThrowException(DPApplication.GetAppResource("strDataImportTmpTransactionError"), true);
-                    result = ValidateDataResults.Invalid;
+                    result = ValidateDataResults.Fail;
                 }
             }
             return result;
@@ -201,7 +201,7 @@ namespace DBHandler
                 {
                     return;
                 }
-                ImpEventArgs imp_arg = new ImportDataBasic.ImpEventArgs()
+                ImpEventArgs imp_arg = new ImpEventArgs()
                 {
                     Description = "Import Temp File:",
                     Max = LineObjects.Count,

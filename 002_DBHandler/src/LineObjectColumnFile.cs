@@ -150,7 +150,7 @@ namespace DBHandler
             try
             {
                 foreach (CFColumnInfo col in
-                    _importDataFromColumnFile.Columns.Where(p => p.Type == MapStyles.TRACE))
+                    _importDataFromColumnFile.Columns.Where(p => p.Type == MapStyles.Free))
                 {
                     
                     // The trace name is created for the part even when this row's value is

@@ -10,7 +10,6 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using Net.DalbeTor.SOLLETIX.Datapage.HelperLib.Data;
 
 
 namespace DBHandler {
@@ -176,7 +175,7 @@ namespace DBHandler {
 		public void SaveProperties(String xmlFile) {
 			try {
 				XDocument doc;
-				if(File.Exists(xmlFile)) {
+				if(System.IO.File.Exists(xmlFile)) {
 					doc = XDocument.Load(xmlFile);
 				} else {
 					doc = new XDocument();

@@ -4,7 +4,6 @@ using System.Data.Linq;
 using System.ComponentModel;
 
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using Net.DalbeTor.SOLLETIX.Datapage.HelperLib.Data;
 
 namespace DBHandler {
 	public partial class MitutoyoProduct : INotifyPropertyChanged {

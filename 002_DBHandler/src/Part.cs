@@ -13,7 +13,6 @@ using System.Windows.Media.Media3D;
 using System.Windows.Markup;
 using System.IO;
 
-using System.Reflection.Emit;
 
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 

@@ -111,7 +111,7 @@ namespace DBHandler
                     Image img = new Image();
                     BitmapImage bmp = new BitmapImage();
                     bmp.BeginInit();
-                    bmp.UriSource = new Uri("/HelperLib;Component/Resources/Images/Delete.png", UriKind.Relative);
+                    bmp.UriSource = new Uri("/Net.DalbeTor.SOLLETIX.Datapage.HelperLib;Component/Resources/Images/Delete.png", UriKind.Relative);
                     bmp.EndInit();
                     img.Source = bmp;
                     btnDel.Content = img;

@@ -258,7 +258,7 @@ namespace DBHandler
                 if (_isCreateNewUser)
                 {
                     _user = new User();
-                    _user.LevelEx = (FEditUser == null) ? UserLevels.User : FEditUser.LevelEx;
+                    _user.LevelEx = (FEditUser == null) ? UserLevels.WaitingforApproval : FEditUser.LevelEx;
                 }
                 else
                 {

@@ -1,6 +1,5 @@
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 using System.Windows;
-using Net.DalbeTor.SOLLETIX.Datapage.CLRClassesLib;
 namespace DBHandler
 {
     /// <summary>

@@ -87,7 +87,7 @@ namespace DBHandler
             _buttonManager = new DialogButtonsStatusManager(
                 new DialogButtonsStatusManager.DialogButton(btnSave, DialogButtonsStatusManager.FunctionName.Save),
                 new DialogButtonsStatusManager.DialogButton(btnDefault, DialogButtonsStatusManager.FunctionName.Default),
-                new DialogButtonsStatusManager.DialogButton(btnOK, DialogButtonsStatusManager.FunctionName.Apply));
+                new DialogButtonsStatusManager.DialogButton(btnOK, DialogButtonsStatusManager.FunctionName.OK));
             // Any close other than OK, such as Cancel or the title bar, calls Cancel on the shared
             // parameters. OK sets DialogResult true and skips it.
             Closed += delegate(object sender, EventArgs e)
@@ -124,7 +124,7 @@ namespace DBHandler
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.Ok);
+            _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.OK);
             SetValue();
             SPCCalculationParameters.Current.SubgroupParams.Submit();
             // Setting DialogResult closes the window and requires it to have been shown with

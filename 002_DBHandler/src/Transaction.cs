@@ -3,7 +3,6 @@ using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Linq;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using Net.DalbeTor.SOLLETIX.Datapage.HelperLib.Utilities;
 using System;
 using System.Windows;
 using System.ComponentModel;

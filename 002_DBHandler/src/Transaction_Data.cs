@@ -6,8 +6,6 @@ using System.Data.Common;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using Net.DalbeTor.SOLLETIX.Datapage.DPUserControls;
-using Net.DalbeTor.SOLLETIX.Datapage.DPUserControls.AttribConverters;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 
 namespace DBHandler
@@ -129,7 +127,7 @@ namespace DBHandler
             }
         }
         /// <summary>
-        /// Only Decimal variables show a deviation, which is the value minus Variable.Nominal. A
+        /// Only Numeric variables show a deviation, which is the value minus Variable.Nominal. A
         /// value of 10.25 with nominal 10.0 shows 0.25. Every other type shows an empty string.
         /// </summary>
         public string Display_Deviation
@@ -141,7 +139,7 @@ namespace DBHandler
                 // if scalar, return deviation
                 switch( this.Variable.ValueTypeEx )
                 {
-                    case VariableValueTypes.Decimal:
+                    case VariableValueTypes.Numeric:
                         if (Variable != null)
                             return DPApplication.GetValueString( Data_Value - Variable.Nominal);
                         else
@@ -153,7 +151,7 @@ namespace DBHandler
         }
         /// <summary>
         /// Numeric form of Display_Deviation. It is null when there is no value or the variable is
-        /// not Decimal.
+        /// not Numeric.
         /// </summary>
         public double? Deviation
         {
@@ -164,7 +162,7 @@ namespace DBHandler
                 // if scalar, return deviation
                 switch (this.Variable.ValueTypeEx)
                 {
-                    case VariableValueTypes.Decimal:
+                    case VariableValueTypes.Numeric:
                         if (Variable != null)
                             return Data_Value - Variable.Nominal;
                         else

@@ -1,6 +1,5 @@
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 using System.Windows;
-using Net.DalbeTor.SOLLETIX.Datapage.CLRClassesLib;
 
 namespace DBHandler
 {
@@ -14,27 +13,27 @@ namespace DBHandler
         /// <summary>
         /// Идентификатор измеряемой детали.
         /// </summary>
-        private int Part_SID { get; set; }
+        public int Part_SID { get; set; }
         /// <summary>
         /// Идентификатор транзакции.
         /// </summary>
-        private int Transaction_SID { get; set; }
+        public int Transaction_SID { get; set; }
         /// <summary>
         /// Идентификатор имени опознавателя.
         /// </summary>
-        private int Trace_Name_SID { get; set; }
+        public int Part_Trace_Name_SID { get; set; }
         /// <summary>
         /// Имя опознавателя.
         /// </summary>
-        private string Trace_Name { get; set; }
+        public string Trace_Name { get; set; }
         /// <summary>
         /// Идентификатор значения опознавателя.
         /// </summary>
-        private int Trace_Value_SID { get; set; }
+        public int Trace_Value_SID { get; set; }
         /// <summary>
         /// Значение опознавателя.
         /// </summary>
-        private string Trace_Value { get; set; }
+        public string Trace_Value { get; set; }
 
         #endregion
 

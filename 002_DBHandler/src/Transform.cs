@@ -110,7 +110,7 @@ namespace DBHandler
         /// <summary>
         /// Applies the full matrix, including the row-0 offset, and rebuilds it on every call.
         /// </summary>
-        public Point3D aaforw(Point3D inPt)
+        public System.Windows.Media.Media3D.Point3D aaforw(System.Windows.Media.Media3D.Point3D inPt)
         {
             return GetMatrix3d().Transform(inPt);
         }
@@ -171,9 +171,9 @@ namespace DBHandler
         /// The same three values GetMatrix3d uses as OffsetX..OffsetZ, returned as a point, with
         /// nulls as 0.
         /// </summary>
-        public Point3D GetMatrix3DOffset()
+        public System.Windows.Media.Media3D.Point3D GetMatrix3DOffset()
         {
-            return new Point3D
+            return new System.Windows.Media.Media3D.Point3D
             {
                 X = Data00.HasValue ? Data00.Value : 0,
                 Y = Data01.HasValue ? Data01.Value : 0,

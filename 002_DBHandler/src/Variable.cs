@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 using System.Data.Linq.SqlClient;
 using System.Collections;
-using Net.DalbeTor.SOLLETIX.Datapage.DPUserControls;
 using System.Windows.Media;
 using System.Xml.Linq;
 using System.IO;

@@ -5,9 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.ComponentModel;
-using NetHelper;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using Net.DalbeTor.SOLLETIX.Datapage.Strings;
 
 namespace DBHandler
 { 

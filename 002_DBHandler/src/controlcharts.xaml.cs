@@ -23,11 +23,11 @@ namespace DBHandler
 				{
 					new DialogButtonsStatusManager.DialogButton(
 						btnSave,
-						DialogButtonsStatusManager.FunctionName.SAVE
+						DialogButtonsStatusManager.FunctionName.Save
 					),
 					new DialogButtonsStatusManager.DialogButton(
 						btnDefault,
-						DialogButtonsStatusManager.FunctionName.DEFAULT
+						DialogButtonsStatusManager.FunctionName.Default
 					),
 					new DialogButtonsStatusManager.DialogButton(
 						btnOK,
@@ -86,7 +86,7 @@ namespace DBHandler
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.SAVE);
+            _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.Save);
 
             SetValue();
 
@@ -95,7 +95,7 @@ namespace DBHandler
 
         private void btnDefault_Click(object sender, RoutedEventArgs e)
         {
-            _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.DEFAULT);
+            _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.Default);
 
             SPCCalculationParameters.Current.ControlChartsParams.Default();
 

@@ -6,6 +6,7 @@ using System.Linq;
 using DBHandler;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 using System.IO;
+using File = System.IO.File;
 using System.Reflection;
 
 namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.IO;
+using File = System.IO.File;
 using Net.DalbeTor.SOLLETIX.Datapage.ReportControls;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 using System.Windows;

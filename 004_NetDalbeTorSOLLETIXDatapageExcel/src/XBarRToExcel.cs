@@ -6,6 +6,7 @@ using Net.DalbeTor.SOLLETIX.Datapage.DataModule;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 using DBHandler;
 using System.IO;
+using File = System.IO.File;
 
 namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
 {
