@@ -143,9 +143,9 @@ namespace DBHandler
                 else if (!IsBrowserHosted && DPDatabaseOption.SQLExpressIsInstalled())
                 {
                     // Outside the browser, with SQL Express installed, the default is the demo
-                    // database file under the application data directory, opened as LocalInstance.
+                    // database file under the application data directory, attached as a file.
                     result.ConnectionParam = DPApplication.AppDataDirectory + "\\Database\\Demo.mdf";
-                    result.DatabaseType = DPDatabaseType.LocalInstance;
+                    result.DatabaseType = DPDatabaseType.AttachableDBFile;
                 }
                 else
                 {

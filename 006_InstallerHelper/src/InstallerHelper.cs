@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using File = System.IO.File;
 using System.Reflection;
 using System.Configuration.Install;
 using System.ComponentModel;
