@@ -39,7 +39,7 @@ namespace DBHandler
         #region DependPropertyIsSelected
         // Using a DependencyProperty as the backing store for IsSelected.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsSelectedProperty =
-            DependencyProperty.Register("IsSelected", typeof(bool), typeof(Part), new FrameworkPropertyMetadata(false));
+            DependencyProperty.Register("IsSelected", typeof(bool), typeof(Part), new PropertyMetadata(false));
 
         public bool IsSelected
         {

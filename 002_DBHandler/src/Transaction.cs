@@ -739,11 +739,12 @@ namespace DBHandler
         /// <summary>
         /// Background raises no change notification, so bindings do not see later changes.
         /// </summary>
-        Color FBackground = Colors.Transparent;
+        // Kept as object, so that a Transaction loads where WPF is not present.
+        object FBackground;
 
         public Color Background
         {
-            get { return FBackground; }
+            get { return FBackground == null ? Colors.Transparent : (Color)FBackground; }
             set { this.FBackground = value; }
         }
 

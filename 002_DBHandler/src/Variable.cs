@@ -45,8 +45,9 @@ namespace DBHandler
         // cad will use these index to get which one where to show in cad
         private ObservableCollection<int> _pageIndexCadList = new ObservableCollection<int>();
         private bool _bVisible = true;
-        private Brush _backGround;
-        private Brush _featureDevColor;
+        // The WPF values are kept as object, so that a Variable loads where WPF is not present.
+        private object _backGround;
+        private object _featureDevColor;
         private DataPageDataContext _DB;
         private int _hit_number;
         private double _TValue;
@@ -58,9 +59,9 @@ namespace DBHandler
         private List<double> _hitTValues;
 
         private MaxMinPointMode _maxMinPt = MaxMinPointMode.None;
-        private System.Windows.Media.Media3D.Point3D _measuredPt = new System.Windows.Media.Media3D.Point3D();
-        private System.Windows.Media.Media3D.Point3D _theoreticalPt = new System.Windows.Media.Media3D.Point3D();
-        private System.Windows.Media.Media3D.Vector3D _theoreticalVector = new System.Windows.Media.Media3D.Vector3D();
+        private object _measuredPt;
+        private object _theoreticalPt;
+        private object _theoreticalVector;
 
         private static RegistryValue<bool> _regUseTempLowerTolerance = new RegistryValue<bool>(CalculationsRegisterRoot.Current, "UseTempLowerTolerance", false);
         private static RegistryValue<bool> _regUseTempUpperTolerance = new RegistryValue<bool>(CalculationsRegisterRoot.Current, "UseTempUpperTolerance", false);
@@ -68,7 +69,7 @@ namespace DBHandler
         private static RegistryValue<double> _regTempUpperTolerance = new RegistryValue<double>(CalculationsRegisterRoot.Current, "TempUpperTolerance", 0);
         private static RegistryValue<bool> _regUseTempTolerance = new RegistryValue<bool>(CalculationsRegisterRoot.Current, "UseTempTolerance", false);
 
-        private System.Windows.Media.Media3D.Point3D _leaderLineEndPoint3D;
+        private object _leaderLineEndPoint3D;
         private string _alignmentName;
 
         # endregion
@@ -730,14 +731,14 @@ namespace DBHandler
                     // the brush is null never register this instance twice.
                     InitializeVariableBackground();
                 }
-                return _backGround;
+                return (Brush)_backGround;
             }
             set { _backGround = value; }
         }
 
         public Brush FeatureDevColor
         {
-            get { return _featureDevColor; }
+            get { return (Brush)_featureDevColor; }
             set { _featureDevColor = value; }
         }
 
@@ -1258,9 +1259,9 @@ namespace DBHandler
         }
 
         public MaxMinPointMode MaxMinPt { get { return this._maxMinPt; } set { this._maxMinPt = value; } }
-        public System.Windows.Media.Media3D.Point3D MeasuredPt { get { return this._measuredPt; } set { this._measuredPt = value; } }
-        public System.Windows.Media.Media3D.Point3D TheoreticalPt { get { return this._theoreticalPt; } set { this._theoreticalPt = value; } }
-        public System.Windows.Media.Media3D.Vector3D TheoreticalVector { get { return this._theoreticalVector; } set { this._theoreticalVector = value; } }
+        public System.Windows.Media.Media3D.Point3D MeasuredPt { get { return (System.Windows.Media.Media3D.Point3D)(this._measuredPt ?? new System.Windows.Media.Media3D.Point3D()); } set { this._measuredPt = value; } }
+        public System.Windows.Media.Media3D.Point3D TheoreticalPt { get { return (System.Windows.Media.Media3D.Point3D)(this._theoreticalPt ?? new System.Windows.Media.Media3D.Point3D()); } set { this._theoreticalPt = value; } }
+        public System.Windows.Media.Media3D.Vector3D TheoreticalVector { get { return (System.Windows.Media.Media3D.Vector3D)(this._theoreticalVector ?? new System.Windows.Media.Media3D.Vector3D()); } set { this._theoreticalVector = value; } }
 
         /// <summary>
         /// The lookup order is: the stored feature point, then coordinates gathered from sibling
@@ -1547,7 +1548,7 @@ namespace DBHandler
         {
             // Each read recomputes the end point and stores it in the field. SetLeaderLineEndPoint
             // uses that stored value as the fallback for a missing Point3D.
-            get { _leaderLineEndPoint3D = GetLeaderLineEndPoint3D(); return _leaderLineEndPoint3D; }
+            get { _leaderLineEndPoint3D = GetLeaderLineEndPoint3D(); return (System.Windows.Media.Media3D.Point3D)_leaderLineEndPoint3D; }
             set { _leaderLineEndPoint3D = value; }
         }
 
@@ -1596,9 +1597,10 @@ namespace DBHandler
                 partFeatureExt.Point3D = new Point3D();
                 // This is filled from the last value read through LeaderLineEndPoint3D, not from
                 // the new end point.
-                partFeatureExt.Point3D.X = _leaderLineEndPoint3D.X;
-                partFeatureExt.Point3D.Y = _leaderLineEndPoint3D.Y;
-                partFeatureExt.Point3D.Z = _leaderLineEndPoint3D.Z;
+                System.Windows.Media.Media3D.Point3D endPoint = (System.Windows.Media.Media3D.Point3D)(_leaderLineEndPoint3D ?? new System.Windows.Media.Media3D.Point3D());
+                partFeatureExt.Point3D.X = endPoint.X;
+                partFeatureExt.Point3D.Y = endPoint.Y;
+                partFeatureExt.Point3D.Z = endPoint.Z;
             }
         }
 

@@ -175,17 +175,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                         {
                             this.Value = (T)(object)double.Parse(rawValue.ToString());
                         }
-                        else if (valueType == typeof(FontWeight))
+                        else
                         {
-                            this.Value = (T)(new FontWeightConverter().ConvertFromString(rawValue.ToString()));
-                        }
-                        else if (valueType == typeof(FontStyle))
-                        {
-                            this.Value = (T)(new FontStyleConverter().ConvertFromString(rawValue.ToString()));
-                        }
-                        else if (valueType == typeof(Color))
-                        {
-                            this.Value = (T)(ColorConverter.ConvertFromString(rawValue.ToString()));
+                            LoadWpfValue(valueType, rawValue.ToString());
                         }
                     }
                     else if (valueType.IsClass)//如果是引用类型
@@ -219,13 +211,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                             {
                                 this.Value = (T)(object)rawValue.ToString().Trim();
                             }
-                            else if (valueType == typeof(Brush))
+                            else
                             {
-                                this.Value = (T)(new BrushConverter().ConvertFromString(rawValue.ToString().Trim()));
-                            }
-                            else if (valueType == typeof(FontFamily))
-                            {
-                                this.Value = (T)(new FontFamilyConverter().ConvertFromString(rawValue.ToString().Trim()));
+                                LoadWpfValue(valueType, rawValue.ToString().Trim());
                             }
                         }
                     }
@@ -251,6 +239,34 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                 // Any parse failure goes to the shared handler; _hasLoaded stays true, so Load is
                 // not retried on the next read.
                 ExceptionHandler.ThrowException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Loads the WPF types a value can hold. Kept apart from Load, so that the other types load
+        /// where WPF is not present.
+        /// </summary>
+        private void LoadWpfValue(Type valueType, string rawValue)
+        {
+            if (valueType == typeof(FontWeight))
+            {
+                this.Value = (T)(new FontWeightConverter().ConvertFromString(rawValue));
+            }
+            else if (valueType == typeof(FontStyle))
+            {
+                this.Value = (T)(new FontStyleConverter().ConvertFromString(rawValue));
+            }
+            else if (valueType == typeof(Color))
+            {
+                this.Value = (T)(ColorConverter.ConvertFromString(rawValue));
+            }
+            else if (valueType == typeof(Brush))
+            {
+                this.Value = (T)(new BrushConverter().ConvertFromString(rawValue));
+            }
+            else if (valueType == typeof(FontFamily))
+            {
+                this.Value = (T)(new FontFamilyConverter().ConvertFromString(rawValue));
             }
         }
 

@@ -21,17 +21,17 @@ namespace Tests.HelperLib
         }
 
         [Fact]
-        public void ValueIsSavedAndDefaultLeavesNoEntry()
+        public void ValueIsSavedReadBackAndDefaultWhenMissing()
         {
             RegistryValue<int> value = new RegistryValue<int>(_owner, "Count", 5);
             value.Value = 7;
             value.Save();
-            Assert.Equal("7", DPReg.GetRegValue(_owner.FullKey, "Count"));
+            Assert.Equal(7, new RegistryValue<int>(_owner, "Count", 5).Value);
 
             value.Value = 5;
             value.Save();
             Assert.Null(DPReg.GetRegValue(_owner.FullKey, "Count"));
-            Assert.Equal(5, DPReg.GetValue(_owner.FullKey, "Count", value.DefaultValue));
+            Assert.Equal(5, new RegistryValue<int>(_owner, "Count", 5).Value);
         }
 
         [Fact]
@@ -41,7 +41,7 @@ namespace Tests.HelperLib
             list.ValueList = new List<double> { 0.5, 2 };
             list.Save();
             Assert.Equal("0.5,2", DPReg.GetRegValue(_owner.FullKey, "Limits"));
-            Assert.Equal(new List<double> { 0.5, 2 }, list.ValueList);
+            Assert.Equal(new List<double> { 0.5, 2 }, new RegistryValueList<double>(_owner, "Limits", "1.5").ValueList);
         }
 
         [Fact]
