@@ -334,7 +334,7 @@ namespace DBHandler
                 if (i >= 3 && !string.Equals(txtUserName.Text,"administrator",StringComparison.CurrentCultureIgnoreCase))
                 {
                     sql = "Update [User] set Status={0} where [Code]={1}";
-                    DB.ExecuteCommand(sql, ((int)DPUserStatus.Disable).ToString(), txtUserName.Text);
+                    DB.ExecuteCommand(sql, ((int)UserStatus.ThriceWrongPassword).ToString(), txtUserName.Text);
                     ExceptionHandler.ThrowException(DPApplication.GetAppResource("strThriceWrongPassword"), true);
                 }
                 else

@@ -121,14 +121,6 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
     }
 
     /// <summary>
-    /// User account state stored as a number; Disable is the state set after three wrong passwords.
-    /// </summary>
-    public enum DPUserStatus
-    {
-        Disable = 2
-    }
-
-    /// <summary>
     /// Pass/fail readings are stored as numbers, 0 for pass.
     /// </summary>
     public enum PassFailState
