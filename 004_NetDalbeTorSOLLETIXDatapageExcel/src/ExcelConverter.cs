@@ -1,3 +1,5 @@
+using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
+
 namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
 {
     public static class ExcelConverter
@@ -7,12 +9,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
         /// </summary>
         public static int ExcelColumnInt(string columnName)
         {
-            int result = 0;
-            foreach (char c in columnName.Trim().ToUpper())
-            {
-                result = result * 26 + (c - 'A' + 1);
-            }
-            return result;
+            return DPApplication.ConvertColumnNameToInt(columnName.Trim()) + 1;
         }
     }
 }

@@ -27,6 +27,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         void Current_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
             ExceptionHandler.ThrowException(e.Exception);
+            ExceptionProcess();
             // Marking the exception handled keeps the application running after the handler
             // reports it.
             e.Handled = true;

@@ -53,6 +53,12 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             ApplicationType = applicationType;
             CurrentLanguage = new AppLanguage { Key = (string)DPReg.GetValue(null, "CurrentLanguage", CultureInfo.CurrentUICulture.Name) };
             ForceCreateDirectory(AppDataDirectory);
+            if (applicationType != DPApplicationType.ErrorReport)
+            {
+                // A crash of the program itself starts the error report; the error report does not
+                // start itself.
+                CrashReportMsgEvent.Default.Initialize();
+            }
             _isInitialized = true;
         }
 
