@@ -9,7 +9,6 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.CoreviewConverter
 	/// <code>
 	/// &lt;Coreview&gt;
 	///   &lt;Vertex X="" Y="" Z="" NX="" NY="" NZ="" CX="" CY="" CZ="" Area="" /&gt;   one per vertex, in TgmStorage order
-	///   &lt;Triangle V1="" V2="" V3="" /&gt;                                          one per triangle, vertex indices from 0
 	/// &lt;/Coreview&gt;
 	/// </code>
 	/// X/Y/Z is the point, NX/NY/NZ the normal, CX/CY/CZ the check point, Area the vertex area;
@@ -36,12 +35,6 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.CoreviewConverter
 					writeVec3(writer, "N", storage.Normals[index]);
 					writeVec3(writer, "C", storage.CheckPts[index]);
 					writer.WriteAttributeString("Area", XmlConvert.ToString(storage.Areas[index]));
-					writer.WriteEndElement();
-				}
-				for(uint index = 0; index < storage.NumTriangles; ++index) {
-					writer.WriteStartElement("Triangle");
-					for(uint corner = 0; corner < 3; ++corner)
-						writer.WriteAttributeString("V" + (corner + 1), XmlConvert.ToString(storage.IndexedTriangleStrip[3 * index + corner]));
 					writer.WriteEndElement();
 				}
 				writer.WriteEndElement();

@@ -145,10 +145,6 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.CoreviewConverter
 			{
 				return m_values;
 			}
-			set 
-			{
-				m_values = value;
-			}
 		}
 		// Load
 		override unsafe public void load(MappedFileDetails fileDetails)

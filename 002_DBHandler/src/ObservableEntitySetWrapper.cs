@@ -48,12 +48,6 @@ namespace DBHandler
             }
         }
 
-        public EntitySet<T> Source
-        {
-            get { return _dataSource; }
-            set { _dataSource = value; }
-        }
-
         #region IList<T> 成员
 
         IEnumerator<T> IEnumerable<T>.GetEnumerator()

@@ -16,12 +16,9 @@ namespace DBHandler
 		
 		private EntitySet<Role_Right> _Role_Rights;
 		
-		private EntitySet<Role_User> _Role_Users;
-		
 		public Role()
 		{
 			this._Role_Rights = new EntitySet<Role_Right>(new Action<Role_Right>(this.attach_Role_Rights), new Action<Role_Right>(this.detach_Role_Rights));
-			this._Role_Users = new EntitySet<Role_User>(new Action<Role_User>(this.attach_Role_Users), new Action<Role_User>(this.detach_Role_Users));
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_SID", DbType="Int NOT NULL", IsPrimaryKey=true)]
@@ -46,13 +43,6 @@ namespace DBHandler
 			set { this._Role_Rights.Assign(value); }
 		}
 		
-		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Role_Role_User", Storage="_Role_Users", ThisKey="SID", OtherKey="Role_SID")]
-		public EntitySet<Role_User> Role_Users
-		{
-			get { return this._Role_Users; }
-			set { this._Role_Users.Assign(value); }
-		}
-		
 		public event PropertyChangingEventHandler PropertyChanging;
 		
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -84,18 +74,6 @@ namespace DBHandler
 			this.SendPropertyChanging();
 			entity.Role = null;
 		}
-		
-		private void attach_Role_Users(Role_User entity)
-		{
-			this.SendPropertyChanging();
-			entity.Role = this;
-		}
-		
-		private void detach_Role_Users(Role_User entity)
-		{
-			this.SendPropertyChanging();
-			entity.Role = null;
-		}
 	}
 	
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.[Right]")]
@@ -107,12 +85,9 @@ namespace DBHandler
 		
 		private EntitySet<Role_Right> _Role_Rights;
 		
-		private EntitySet<User_Right> _User_Rights;
-		
 		public Right()
 		{
 			this._Role_Rights = new EntitySet<Role_Right>(new Action<Role_Right>(this.attach_Role_Rights), new Action<Role_Right>(this.detach_Role_Rights));
-			this._User_Rights = new EntitySet<User_Right>(new Action<User_Right>(this.attach_User_Rights), new Action<User_Right>(this.detach_User_Rights));
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_SID", DbType="Int NOT NULL", IsPrimaryKey=true)]
@@ -137,13 +112,6 @@ namespace DBHandler
 			set { this._Role_Rights.Assign(value); }
 		}
 		
-		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Right_User_Right", Storage="_User_Rights", ThisKey="SID", OtherKey="Right_SID")]
-		public EntitySet<User_Right> User_Rights
-		{
-			get { return this._User_Rights; }
-			set { this._User_Rights.Assign(value); }
-		}
-		
 		public event PropertyChangingEventHandler PropertyChanging;
 		
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -175,18 +143,6 @@ namespace DBHandler
 			this.SendPropertyChanging();
 			entity.Right = null;
 		}
-		
-		private void attach_User_Rights(User_Right entity)
-		{
-			this.SendPropertyChanging();
-			entity.Right = this;
-		}
-		
-		private void detach_User_Rights(User_Right entity)
-		{
-			this.SendPropertyChanging();
-			entity.Right = null;
-		}
 	}
 	
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.User_Right")]
@@ -198,16 +154,11 @@ namespace DBHandler
 		
 		private int _User_SID;
 		
-		private int _Right_SID;
-		
 		private EntityRef<User> _User;
-		
-		private EntityRef<Right> _Right;
 		
 		public User_Right()
 		{
 			this._User = default(EntityRef<User>);
-			this._Right = default(EntityRef<Right>);
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_SID", DbType="Int NOT NULL", IsPrimaryKey=true)]
@@ -240,25 +191,6 @@ namespace DBHandler
 					this.SendPropertyChanging();
 					this._User_SID = value;
 					this.SendPropertyChanged("User_SID");
-				}
-			}
-		}
-		
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Right_SID", DbType="Int NOT NULL")]
-		public int Right_SID
-		{
-			get { return this._Right_SID; }
-			set
-			{
-				if ((this._Right_SID != value))
-				{
-					if (this._Right.HasLoadedOrAssignedValue)
-					{
-						throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
-					}
-					this.SendPropertyChanging();
-					this._Right_SID = value;
-					this.SendPropertyChanged("Right_SID");
 				}
 			}
 		}
@@ -294,37 +226,6 @@ namespace DBHandler
 			}
 		}
 		
-		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Right_User_Right", Storage="_Right", ThisKey="Right_SID", OtherKey="SID", IsForeignKey=true)]
-		public Right Right
-		{
-			get { return this._Right.Entity; }
-			set
-			{
-				Right previousValue = this._Right.Entity;
-				if (((previousValue != value) 
-							|| (this._Right.HasLoadedOrAssignedValue == false)))
-				{
-					this.SendPropertyChanging();
-					if ((previousValue != null))
-					{
-						this._Right.Entity = null;
-						previousValue.User_Rights.Remove(this);
-					}
-					this._Right.Entity = value;
-					if ((value != null))
-					{
-						value.User_Rights.Add(this);
-						this._Right_SID = value.SID;
-					}
-					else
-					{
-						this._Right_SID = default(int);
-					}
-					this.SendPropertyChanged("Right");
-				}
-			}
-		}
-		
 		public event PropertyChangingEventHandler PropertyChanging;
 		
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -353,17 +254,12 @@ namespace DBHandler
 		
 		private int _SID;
 		
-		private int _Role_SID;
-		
 		private int _User_SID;
-		
-		private EntityRef<Role> _Role;
 		
 		private EntityRef<User> _User;
 		
 		public Role_User()
 		{
-			this._Role = default(EntityRef<Role>);
 			this._User = default(EntityRef<User>);
 		}
 		
@@ -378,25 +274,6 @@ namespace DBHandler
 					this.SendPropertyChanging();
 					this._SID = value;
 					this.SendPropertyChanged("SID");
-				}
-			}
-		}
-		
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Role_SID", DbType="Int NOT NULL")]
-		public int Role_SID
-		{
-			get { return this._Role_SID; }
-			set
-			{
-				if ((this._Role_SID != value))
-				{
-					if (this._Role.HasLoadedOrAssignedValue)
-					{
-						throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
-					}
-					this.SendPropertyChanging();
-					this._Role_SID = value;
-					this.SendPropertyChanged("Role_SID");
 				}
 			}
 		}
@@ -416,37 +293,6 @@ namespace DBHandler
 					this.SendPropertyChanging();
 					this._User_SID = value;
 					this.SendPropertyChanged("User_SID");
-				}
-			}
-		}
-		
-		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Role_Role_User", Storage="_Role", ThisKey="Role_SID", OtherKey="SID", IsForeignKey=true)]
-		public Role Role
-		{
-			get { return this._Role.Entity; }
-			set
-			{
-				Role previousValue = this._Role.Entity;
-				if (((previousValue != value) 
-							|| (this._Role.HasLoadedOrAssignedValue == false)))
-				{
-					this.SendPropertyChanging();
-					if ((previousValue != null))
-					{
-						this._Role.Entity = null;
-						previousValue.Role_Users.Remove(this);
-					}
-					this._Role.Entity = value;
-					if ((value != null))
-					{
-						value.Role_Users.Add(this);
-						this._Role_SID = value.SID;
-					}
-					else
-					{
-						this._Role_SID = default(int);
-					}
-					this.SendPropertyChanged("Role");
 				}
 			}
 		}

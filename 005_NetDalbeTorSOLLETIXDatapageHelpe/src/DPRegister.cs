@@ -25,7 +25,6 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         object IValue { get; set; }
         object IBindingValue { get; set; }
         object IDefaultValue { get; }
-        bool IsValueChanged { get; }
         void Load();
         void Save();
         void Default();
@@ -90,11 +89,6 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         {
             get { return _optionSetName; }
             set { _optionSetName = value; }
-        }
-
-        public bool IsValueChanged
-        {
-            get { return _values.Any(p => p.IsValueChanged) || _subRegisters.Any(p => p.IsValueChanged); }
         }
 
         public virtual void Save()

@@ -10,10 +10,5 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         public string DisplayName { get; set; }
 
         public EncodingInfo EncodingInfo { get; set; }
-
-        public override string ToString()
-        {
-            return DisplayName;
-        }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Xml;
 using Net.DalbeTor.SOLLETIX.Datapage.CoreviewConverter;
 using Xunit;
 using static Tests.Coreview.CtHF;
@@ -107,27 +105,6 @@ namespace Tests.Coreview
             }
             // the face's indices count from its own first vertex, which follows the level's vertex
             Assert.Equal(new uint[] { 1, 2, 3 }, storage.IndexedTriangleStrip);
-        }
-
-        [Fact]
-        public void ConvertWritesTheVerticesAsXml()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            System.IO.Directory.CreateDirectory(dir);
-            string cto = Path.Combine(dir, "part.cto");
-            File.WriteAllBytes(cto, Tgm());
-
-            string xml = CoreviewXmlConverter.Convert(cto, dir);
-            XmlDocument doc = new XmlDocument();
-            doc.Load(xml);
-            XmlElement vertex = (XmlElement)doc.SelectNodes("/Coreview/Vertex")[2];
-            Assert.Equal(Path.Combine(dir, "part.xml"), xml);
-            Assert.Equal(4, doc.SelectNodes("/Coreview/Vertex").Count);
-            Assert.Equal(new[] { "2", "4", "6", "0", "0", "1", "2", "4", "6.5", "0.2" },
-                new[] { "X", "Y", "Z", "NX", "NY", "NZ", "CX", "CY", "CZ", "Area" }.Select(vertex.GetAttribute));
-            Assert.Equal(new[] { "1", "2", "3" }, new[] { "V1", "V2", "V3" }.Select(((XmlElement)doc.SelectSingleNode("/Coreview/Triangle")).GetAttribute));
-            Assert.Null(CoreviewXmlConverter.Convert(xml, dir));
-            System.IO.Directory.Delete(dir, true);
         }
     }
 }

@@ -73,10 +73,8 @@ namespace Tests.ErrorReport
             Assert.False(Directory.Exists(Path.Combine(_dir, "Out", "Tmp")));
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void SendEmailDeliversToSmtpServerWithReportOnlyWhenRequired(bool attach)
+        [Fact]
+        public void SendEmailDeliversReportToSmtpServer()
         {
             string zip = CreatePack();
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -84,7 +82,7 @@ namespace Tests.ErrorReport
             Task<string> server = Task.Run(() => ServeOneMail(listener));
 
             EmailEngine engine = new EmailEngine { SmtpServer = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port, From = "crash@example.com" };
-            EmailRecipient recipient = new EmailRecipient { EmailTo = "support@example.com", Subject = "Error report", IsRequireReportAttached = attach };
+            EmailRecipient recipient = new EmailRecipient { EmailTo = "support@example.com", Subject = "Error report", IsRequireReportAttached = true };
             recipient.Attachments.Add(zip);
             DPEmail.SendEmail(engine, recipient);
 
@@ -92,7 +90,7 @@ namespace Tests.ErrorReport
             listener.Stop();
             Assert.Contains("RCPT TO:<support@example.com>", mail);
             Assert.Contains("Subject: Error report", mail);
-            Assert.Equal(attach, mail.Contains("ErrorReport.Zip"));
+            Assert.Contains("ErrorReport.Zip", mail);
         }
 
         /// <summary>

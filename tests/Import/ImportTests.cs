@@ -184,19 +184,6 @@ namespace Tests.Import
         }
 
         [Fact]
-        public void CoreviewXml()
-        {
-            var imp = Load(new ImportDataFromXML(), ".xml",
-                "<Coreview>",
-                "<Vertex X=\"1\" Y=\"2\" Z=\"3\" NX=\"0\" NY=\"0\" NZ=\"1\" CX=\"1\" CY=\"2\" CZ=\"3.5\" Area=\"0.1\" />",
-                "<Vertex X=\"2\" Y=\"4\" Z=\"6\" NX=\"0\" NY=\"0\" NZ=\"1\" CX=\"2\" CY=\"4\" CZ=\"6.25\" Area=\"0.2\" />",
-                "<Triangle V1=\"0\" V2=\"1\" V3=\"0\" />",
-                "</Coreview>");
-            Assert.Equal(2, imp.MaxRows);
-            Assert.Equal(new[] { "2", "4", "6", "0", "0", "1", "2", "4", "6.25", "0.2" }, imp.LineObjects[1].Datas.Datas);
-        }
-
-        [Fact]
         public void Cto_ConvertsAndReadsVertices()
         {
             string cto = Path.Combine(_dir, "part.cto");
