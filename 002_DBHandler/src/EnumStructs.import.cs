@@ -44,12 +44,12 @@ namespace DBHandler
     }
 
     /// <summary>
-    /// Where the DMO importer takes its part from.
+    /// Where the DMO importer takes its part from. A new importer starts with the first, Existing.
     /// </summary>
     public enum RetrievePartModes
     {
-        New,
         Existing,
+        New,
         FromStatement
     }
 

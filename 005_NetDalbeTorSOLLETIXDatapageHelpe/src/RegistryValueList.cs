@@ -82,13 +82,15 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                 {
                     // An empty first item leaves str empty, so the next item is not preceded by a
                     // comma and the empty item is lost.
+                    // Written with invariant culture, as ConvertStringToList reads it.
+                    string text = TypeDescriptor.GetConverter(typeof(T)).ConvertToInvariantString(item);
                     if (string.IsNullOrEmpty(str))
                     {
-                        str = item.ToString();
+                        str = text;
                     }
                     else
                     {
-                        str = str + "," + item.ToString();
+                        str = str + "," + text;
                     }
                 }
             }

@@ -8,11 +8,11 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
     }
 
     /// <summary>
-    /// Wraps an object with a selection flag for check lists.
+    /// Wraps an object with a selection flag for check lists. A new item comes up selected.
     /// </summary>
     public class Selectable<T> : ISelectable, INotifyPropertyChanged
     {
-        private bool _isSelected;
+        private bool _isSelected = true;
 
         public T RefObject { get; set; }
 

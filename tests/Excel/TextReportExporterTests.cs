@@ -48,7 +48,7 @@ namespace Tests.Excel
         /// dataFile is given, a custom template and layout, %TEMP%\ExcelArgsFile.xml, and runs
         /// the export.
         /// </summary>
-        private bool Export(string type, string saveAs = "Excel", string dataFile = null)
+        private bool Export(string type, string saveAs = "Excel", string dataFile = null, bool addNewSheet = false)
         {
             if (dataFile == null)
             {
@@ -67,7 +67,7 @@ namespace Tests.Excel
             string settings = "XmlFilename=" + dataFile + ";SavingFileNameWithoutExtension=" + Path.Combine(_dir, "out")
                 + ";SavingDirectory=" + _dir + ";TemplateFileName=" + Path.Combine(_dir, "tpl.xls") + ";SavingFullFileName=" + Path.Combine(_dir, "out.xls")
                 + ";ConfigFileName=" + Path.Combine(_dir, "layout.txt") + ";TextReportType=" + type + ";ExcelSaveAsType=" + saveAs
-                + ";DecimalNum=3;IsCreateNewSheet=false;IsAddNewSheet=false;RowNumPerSheet=15;SelectedMonth=2024-03-01;EnableShift=false"
+                + ";DecimalNum=3;IsCreateNewSheet=false;IsAddNewSheet=" + addNewSheet + ";RowNumPerSheet=15;SelectedMonth=2024-03-01;EnableShift=false"
                 + ";DayShiftStart=08:00;DayShiftEnd=20:00;SubSize=3;MaskSub=0;SubChartType=XBAR_R;T7=0;T8=0;CpkThreshold=1.33;Verifier=QA"
                 + ";ExceptionType=3;ExceptTraceName=CNC;IsHeaderAsTransDate=false;IsHeaderAsStatistics=true;IsOutputDev=false"
                 + ";IsShowTransactionData=true;IsShowDescription=false;SelectedStatistics=Mean,Cpk;DataReport_Statistics=Mean;DataReport_Traces=CNC";
@@ -130,6 +130,24 @@ namespace Tests.Excel
             if (redRow > 0)
             {
                 Assert.Equal(IndexedColors.Red.Index, Cell(sheet, redRow, redCol).CellStyle.FillForegroundColor);
+            }
+        }
+
+        [Fact]
+        public void ToExcel_AddNewSheet_MarksTheNewSheet()
+        {
+            Export("Data");
+            Export("Data", addNewSheet: true);
+            using (FileStream fs = File.OpenRead(Path.Combine(_dir, "out.xls")))
+            {
+                HSSFWorkbook book = new HSSFWorkbook(fs);
+                Assert.Equal(new[] { "Sheet2", "Sheet1" }, new[] { book.GetSheetName(0), book.GetSheetName(1) });
+                Assert.Equal(0, book.ActiveSheetIndex);
+                foreach (ISheet sheet in book)
+                {
+                    Assert.Equal("10.3", Text(Cell(sheet, 8, 3)));
+                    Assert.Equal(IndexedColors.Red.Index, Cell(sheet, 8, 3).CellStyle.FillForegroundColor);
+                }
             }
         }
 

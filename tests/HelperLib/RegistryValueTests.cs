@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Win32;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 using Xunit;
@@ -37,11 +38,21 @@ namespace Tests.HelperLib
         [Fact]
         public void ListValueIsSavedAsCommaText()
         {
-            RegistryValueList<double> list = new RegistryValueList<double>(_owner, "Limits", "1.5");
-            list.ValueList = new List<double> { 0.5, 2 };
-            list.Save();
-            Assert.Equal("0.5,2", DPReg.GetRegValue(_owner.FullKey, "Limits"));
-            Assert.Equal(new List<double> { 0.5, 2 }, new RegistryValueList<double>(_owner, "Limits", "1.5").ValueList);
+            // Written and read the same way in a comma-decimal culture.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                RegistryValueList<double> list = new RegistryValueList<double>(_owner, "Limits", "1.5");
+                list.ValueList = new List<double> { 3.5, -1, 0.001 };
+                list.Save();
+                Assert.Equal("3.5,-1,0.001", DPReg.GetRegValue(_owner.FullKey, "Limits"));
+                Assert.Equal(new List<double> { 3.5, -1, 0.001 }, new RegistryValueList<double>(_owner, "Limits", "1.5").ValueList);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

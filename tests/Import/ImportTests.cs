@@ -278,7 +278,10 @@ namespace Tests.Import
                 "FILE: PLATE A2 03/15/21 11:00",
                 "DIM: D2 HOLE2 Y 20 0.2 -0.2 19.95");
             Assert.Equal(new[] { "BRACKET LH", "PLATE" }, imp.Parts.Select(p => p.RefObject));
-            imp.Parts[1].IsSelected = true;
+            // New items come up selected, so every run of the selected parts can be imported.
+            imp.Parts.ForEach(p => p.IsSelected = true);
+            Assert.Equal(2, imp.Transactions.Count(t => t.IsSelected));
+            imp.Parts[0].IsSelected = false;
             string format = SystemOptions.Current.SystemGeneralParams.DateTimeDisplayFormat;
             Assert.Equal("PLATE " + new DateTime(2021, 3, 15, 11, 0, 0).ToString(format), imp.Transactions.Single().RefObject);
             Assert.True(imp.IsVariableInfo(imp.LineObjects[4]) && imp.IsTraceInfo(imp.LineObjects[2]));

@@ -22,7 +22,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         /// <summary>
         /// Opens the template, or a new workbook with one sheet when templateFile is null. With
         /// isAddNewSheet an existing output file is opened instead and, without a template, gets
-        /// a new active sheet.
+        /// a new active sheet put first, as Excel's Worksheets.Add puts it before the active one.
         /// </summary>
         public void Initial(string templateFile, string outputFile, int decimalNum, bool isAddNewSheet = false)
         {
@@ -39,8 +39,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             _workbook = Open(file);
             if (isAddNewSheet && templateFile == null)
             {
-                _workbook.CreateSheet("Sheet" + (_workbook.NumberOfSheets + 1));
-                SetActiveSheet(_workbook.NumberOfSheets);
+                _workbook.SetSheetOrder(_workbook.CreateSheet("Sheet" + (_workbook.NumberOfSheets + 1)).SheetName, 0);
+                SetActiveSheet(1);
             }
         }
 
