@@ -80,10 +80,10 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             {
                 foreach (T item in items)
                 {
-                    // An empty first item leaves str empty, so the next item is not preceded by a
-                    // comma and the empty item is lost.
                     // Written with invariant culture, as ConvertStringToList reads it.
                     string text = TypeDescriptor.GetConverter(typeof(T)).ConvertToInvariantString(item);
+                    // An empty first item leaves str empty, so the next item is not preceded by a
+                    // comma and the empty item is lost.
                     if (string.IsNullOrEmpty(str))
                     {
                         str = text;
