@@ -636,7 +636,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.CoreviewConverter
 		{
 			bool success = false;
 			try {
-				using (FileStream sourceFile = new FileStream(filePath, FileMode.Open)) {
+				using (FileStream sourceFile = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
 					BinaryReader reader = new BinaryReader(sourceFile);
 					Byte[] foundBytes = reader.ReadBytes(5);
 					string foundHeader = Encoding.ASCII.GetString(foundBytes);
