@@ -1050,7 +1050,10 @@ namespace DBHandler
             if (selectItem != null)
             {
                 selectItem.IsExpanded = true;
-                selectItem.Items.Add(item);
+                if (!selectItem.Items.OfType<TreeViewItem>().Any(p => p.Tag == department))
+                {
+                    selectItem.Items.Add(item);
+                }
             }
             else
             {
