@@ -150,7 +150,7 @@ namespace DBHandler
 
          protected override void CFPropertyChangedEvent(CFColumnInfoBaseEventArgs e)
          {
-             base.CFPropertyChangingEvent(e);
+             base.CFPropertyChangedEvent(e);
          }
 
          public override void RestoryValue(CFPropertyValueEventArgs e)
