@@ -98,8 +98,12 @@ namespace DBHandler
             double min = 0;
             double devV = 0;
             double rd = ToleranceColorZones.Current.RegZoneNum.Value;
-            // With no data the mean is double.MaxValue, which yields a very large deviation.
+            // With no data the mean is double.MaxValue, which yields no deviation.
             double meanValue = GetMeanValue(variableobject, transactionList);
+            if (meanValue == double.MaxValue)
+            {
+                return 0;
+            }
             devV = (meanValue - variableobject.Nominal) ?? 0;
             // Rounding to the configured decimals happens before the comparisons, so the zone
             // matches the displayed value.
@@ -156,7 +160,8 @@ namespace DBHandler
             int zoneIndex;
 
             //Alternative for equal to bcz of rounding invalidation   
-            if (Math.Abs((measValue - var.USL) ?? 0) < OnTolRange || Math.Abs((measValue - var.LSL) ?? 0) < OnTolRange)
+            if (Math.Abs((measValue - var.USL) ?? double.MaxValue) < OnTolRange || Math.Abs((measValue - var.LSL) ?? double.MaxValue) < OnTolRange
+                || ((var.USL == null || var.LSL == null) && !(measValue > var.USL || measValue < var.LSL)))
             {
                 if (isLastTrans)
                 {
