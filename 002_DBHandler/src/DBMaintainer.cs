@@ -201,7 +201,7 @@ namespace DBHandler
 @"ALTER TABLE [Part_AutoDelivery_WebReport] CHECK CONSTRAINT [FK_Part_AutoDelivery_WebReport_Part_WebReport]"));
 
             _databaseChanges.Add(new DatabaseScript(4, 15,
-@"ALTER TABLE Part_AutoDelivery ADD RequireEmailNotification bit NOT NULL"));
+@"ALTER TABLE Part_AutoDelivery ADD RequireEmailNotification bit NOT NULL CONSTRAINT DF_Part_AutoDelivery_RequireEmailNotification DEFAULT 0"));
 
             _databaseChanges.Add(new DatabaseScript(4, 16,
 @"CREATE TABLE [Part_Feature_Hit]([SID] [int] IDENTITY(1,1) NOT NULL,[Part_Feature_SID] [int] NOT NULL,[TheoPoint_SID] [int] NULL,[TheoVector_SID] [int] NULL,[MeasPoint_SID] [int] NULL,[MeasVector_SID] [int] NULL,[LearnMode] [varchar](80) NULL,[UseTheoVector] [bit] NOT NULL,CONSTRAINT [PK_Part_Feature_Hit] PRIMARY KEY CLUSTERED ([SID] ASC)) ON [PRIMARY]"));
