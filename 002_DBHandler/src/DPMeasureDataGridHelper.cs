@@ -1444,7 +1444,7 @@ namespace DBHandler
                 List<Transaction> latestSamples = null;
                 Variable newUnfinishedVariable = null;
                 Transaction newUnfinishedTransaction = null;
-                while (true)
+                while (latestSessionID.HasValue)
                 {
                     // A session number with no samples has nothing unfinished, so the walk stops
                     // at the first gap in the numbering.
