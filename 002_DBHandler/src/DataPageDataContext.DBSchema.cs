@@ -1014,10 +1014,12 @@ namespace DBHandler
                 TransactionSelectionModeEx = (Net.DalbeTor.SOLLETIX.Datapage.HelperLib.TransactionSelectionModes)Net.DalbeTor.SOLLETIX.Datapage.HelperLib.DPApplication.ParseEnum(typeof(Net.DalbeTor.SOLLETIX.Datapage.HelperLib.TransactionSelectionModes), op, Net.DalbeTor.SOLLETIX.Datapage.HelperLib.TransactionSelectionModes.Undefined, true);
             }
 
-            // The fallback here is 0, not null, while Save writes the attribute only when a value
-            // is set. A macro loaded without it therefore gets 0 and does not get the 10 that
-            // Transactions uses for null.
-            NumberOfTransactionSelectLast = serializerNode.LoadData_Int(ATTR_NUMBER_OF_TRANSACTION_SELECT_LAST, 0);
+            // Save writes the attribute only when a value is set. A macro loaded without it
+            // therefore gets null, and Transactions uses its default of 10.
+            {
+                int count;
+                NumberOfTransactionSelectLast = int.TryParse(serializerNode.LoadData_String(ATTR_NUMBER_OF_TRANSACTION_SELECT_LAST, ""), out count) ? count : (int?)null;
+            }
             KeepUserModification = serializerNode.LoadData_Boolean(ATTR_NUMBER_KEEP_USER_MODIFICATION, false);
             {
                 var QueryName = serializerNode.LoadData_String(ATTR_QUERY_NAME, "");
