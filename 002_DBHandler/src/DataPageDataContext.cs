@@ -1245,7 +1245,7 @@ namespace DBHandler
         }
         public string VariableListToString(List<Variable> vbList)
         {
-            string ret = null;
+            string ret = string.Empty;
             foreach (Variable vb in vbList)
             {
                 ret += "," + vb.SID.ToString();
@@ -1264,7 +1264,7 @@ namespace DBHandler
 
         public string TransactionListToString(List<Transaction> tsList)
         {
-            string ret = null;
+            string ret = string.Empty;
             foreach (Transaction ts in tsList)
             {
                 ret += "," + ts.SID.ToString();
