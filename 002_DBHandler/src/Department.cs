@@ -74,6 +74,11 @@ namespace DBHandler {
      _users_Observable.RemoveAt(e.NewIndex);
     } else if(e.ListChangedType == ListChangedType.ItemChanged){
      _users_Observable[e.NewIndex] = Department_Users[e.NewIndex].User;
+    } else if(e.ListChangedType == ListChangedType.Reset) {
+     _users_Observable.Clear();
+     foreach(var du in Department_Users) {
+      _users_Observable.Add(du.User);
+     }
     }
    }
   }
