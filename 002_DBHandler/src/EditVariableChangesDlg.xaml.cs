@@ -26,7 +26,8 @@ namespace DBHandler
         {
             InitializeComponent();
             // The order matters: on OK, each entry's position is matched to the VarChangs value at
-            // the same position. The optional entries are appended after the five fixed ones.
+            // the same position it would have if every entry were shown. The optional entries are
+            // appended after the five fixed ones.
             List<string> strs = new List<string>() { "Nominal", "Upper tolerance", "Lower tolerance", "Description", "Distribution" };
             if (ind) { strs.Add("Constant individual control limits"); }
             if (sub) { strs.Add("Constant subgroup control limits"); }
@@ -44,8 +45,11 @@ namespace DBHandler
             foreach (string item in lsbChanges.SelectedItems)
             {
                 // Enum.GetValues orders by underlying value, so the value picked is the one at the
-                // item's index in the list, not one matched by name.
-                Changes.Add((VarChangs)Enum.Parse(typeof(VarChangs), Enum.GetValues(typeof(VarChangs)).GetValue(lsbChanges.Items.IndexOf(item)).ToString()));
+                // item's index in the list, not one matched by name; the subgroup entry moves one
+                // place on when the individual entry is not shown.
+                int index = lsbChanges.Items.IndexOf(item);
+                if (item == "Constant subgroup control limits" && !lsbChanges.Items.Contains("Constant individual control limits")) { index++; }
+                Changes.Add((VarChangs)Enum.Parse(typeof(VarChangs), Enum.GetValues(typeof(VarChangs)).GetValue(index).ToString()));
             }
             DialogResult = true;
         }
