@@ -271,7 +271,7 @@ namespace DBHandler
                     if (_lstChanges.Contains(VarChangs.Nominal) && _var.Nominal != CurrentVariableNominal.Nominal)
                     {
                         variableLogs.Add(sVariableName + string.Format("Variable Nominal Edit Nominal From {0} To {1} ", DPApplication.GetValueString(_var.Nominal), DPApplication.GetValueString(CurrentVariableNominal.Nominal)));
-                        _var.Nominal = CurrentVariable.Nominal;
+                        _var.Nominal = CurrentVariableNominal.Nominal;
                     }
                     if (_lstChanges.Contains(VarChangs.LowerTol) && _var.DefaultVariableNominal.Lower_Tolerance != CurrentVariableNominal.Lower_Tolerance)
                     {
@@ -571,7 +571,7 @@ namespace DBHandler
             {
                 foreach (Variable _var in _currentVariable.Part_Dim_Feat.Part.Variables)
                 {
-                    foreach (Variable_Nominal _varNominal in this.CurrentVariable.Variable_Nominals) _varNominal.IsDefault = false;
+                    foreach (Variable_Nominal _varNominal in _var.Variable_Nominals) _varNominal.IsDefault = false;
                     var _vn = new Variable_Nominal();
                     _vn.Name = _dlg.Text;
                     _vn.IsDefault = true;
@@ -671,19 +671,19 @@ namespace DBHandler
                     { 
                         DB.Variable_Nominals.DeleteOnSubmit(_varNominal);
                     }
-                    // If the deleted set was the default, the current variable falls back to a
+                    // If the deleted set was the default, that variable falls back to a
                     // nominal with a null or empty name, or else to its first nominal.
                     if (_varNominal != null && _varNominal.IsDefault)
                     {
-                        foreach (Variable_Nominal _vn in this.CurrentVariable.Variable_Nominals)
+                        foreach (Variable_Nominal _vn in _var.Variable_Nominals)
                         {
                             if (_vn.IsDefault) 
                                 _vn.IsDefault = false;
                             if (String.IsNullOrEmpty(_vn.Name)) 
                                 _vn.IsDefault = true;
                         }
-                        if (this.CurrentVariable.DefaultVariableNominal == null && this.CurrentVariable.Variable_Nominals.Count > 0)
-                            this.CurrentVariable.Variable_Nominals.FirstOrDefault().IsDefault = true;                        
+                        if (_var.DefaultVariableNominal == null && _var.Variable_Nominals.Count > 0)
+                            _var.Variable_Nominals.FirstOrDefault().IsDefault = true;                        
                     }
                 }
                 DB.SubmitChanges();
