@@ -362,7 +362,7 @@ namespace DBHandler
             }
 
             Regex regex = new Regex(@"^\s*=\s*[A-Za-z]{1,3}[0-9]{1,5}$");
-            if (!regex.IsMatch(Original))
+            if (Original == null || !regex.IsMatch(Original))
             {
                 _dataType = MixDataType.String;
                 return;
@@ -503,9 +503,10 @@ namespace DBHandler
         }
         public void RestoryValue(ExcelCellDataBaseEvent e)
         {
-            // The name bypasses the setter and raises no event; Column and Line go through their
+            // The name bypasses the setter and raises no undo event; Column and Line go through their
             // setters and do raise events.
             _traceName = (string)e.VaribleEvent;
+            SendPropertyChanged("TraceName");
             Column = e.CelldataEvent.Column;
             Line = e.CelldataEvent.Line;
         }
