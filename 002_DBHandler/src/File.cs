@@ -561,6 +561,7 @@ namespace DBHandler
 			}
 			catch (Exception ex)
 			{
+				FFileState = _FileState.NoInitialize;
 				HelperLib.ExceptionHandler.ThrowException(ex);
 			}
 		}
