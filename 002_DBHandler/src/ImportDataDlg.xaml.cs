@@ -1560,8 +1560,8 @@ namespace DBHandler
                     // The nominal is the midpoint of the two limits. For example, 10.2 and 9.8
                     // give 10.
                     SelectedVariableMap.Nominal.Original = ((tempUpLimit + tempLowLimit) / 2).ToString();
-                    SelectedVariableMap.Lower.Original = ((tempUpLimit - tempLowLimit) / 2).ToString();
-                    SelectedVariableMap.Upper.Original = ((tempLowLimit - tempUpLimit) / 2).ToString();
+                    SelectedVariableMap.Lower.Original = ((tempLowLimit - tempUpLimit) / 2).ToString();
+                    SelectedVariableMap.Upper.Original = ((tempUpLimit - tempLowLimit) / 2).ToString();
                 }
                 // The new map is only held in SelectedVariableMap until OK adds it, and Cancel
                 // discards it. Non-None modes disable the list and enable the editors through
