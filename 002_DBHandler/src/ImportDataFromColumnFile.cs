@@ -174,7 +174,7 @@ namespace DBHandler
                     oRet = DateTime.Parse(DATETIMEColumn.GetData(lo));
                 }
             }
-            else if (DATEColumn.DataIsValid(lo) || TIMEColumn.DataIsValid(lo))
+            else if (DATEColumn != null && TIMEColumn != null && DATEColumn.DataIsValid(lo) && TIMEColumn.DataIsValid(lo))
             {
                 var dt = DateTime.Parse(DATEColumn.GetData(lo));
                 oRet = dt.Add(DateTime.Parse(TIMEColumn.GetData(lo)).TimeOfDay);
@@ -651,9 +651,10 @@ namespace DBHandler
                 {
                     if (!DB.LockAllTables("Import Tool"))
                     {
-                        // Returning here leaves DB.Transaction pointing at the newly begun
-                        // transaction, since only the commit and catch paths restore
-                        // oldTransaction; the finally block still runs UnlockAllTables.
+                        // The newly begun transaction is rolled back and oldTransaction restored
+                        // before returning; the finally block still runs UnlockAllTables.
+                        DB.Transaction.Rollback();
+                        DB.Transaction = oldTransaction;
                         return;
                     }
 
