@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Linq;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -52,10 +53,14 @@ namespace DBHandler
                 if (m.Groups.Count == 6)
                 {
                     String rl = ConvertHtmlToXml(m.Groups[5].Captures[0].Value);
-                    // An element whose converted content is empty is dropped from the result.
+                    // An element whose converted content is empty is kept as a self-closed element.
                     if (String.IsNullOrEmpty(rl) == false)
                     {
                         result += String.Format("<{0} {1}>\r\n{2}\r\n</{0}>\r\n", m.Groups[1].Value, m.Groups[2].Value, rl);
+                    }
+                    else
+                    {
+                        result += String.Format("<{0} {1}/>\r\n", m.Groups[1].Value, m.Groups[2].Value);
                     }
                 }
                 else
@@ -132,9 +137,13 @@ namespace DBHandler
             XElement xeTransactionTime = XMLFile.FindElement(XMLFile.FindElement(XMLFile.FindElement(xeBody, "table"), "tr", 1), "td", 1);
             if (xeTransactionTime != null)
             {
-                // TryParse sets the field to DateTime.MinValue on failure, overwriting the
-                // DateTime.Now assigned above.
-                DateTime.TryParse(xeTransactionTime.Value, out this._transactionTime);
+                // The field is only overwritten when the cell parses, keeping the DateTime.Now
+                // assigned above otherwise.
+                DateTime parsedTime;
+                if (DateTime.TryParse(xeTransactionTime.Value, out parsedTime))
+                {
+                    this._transactionTime = parsedTime;
+                }
             }
             // Each paragraph holds one part's report; the steps run in this order because each
             // uses the part, transaction and feature prefix set by the one before, and the first
@@ -278,8 +287,8 @@ namespace DBHandler
             // Tolerances come from the second row of the seventh table in the paragraph and apply
             // alike to every axis of every point; Double.Parse throws on a missing or non-numeric
             // cell, which aborts this step before any event fires.
-            double upperTol = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(XMLFile.FindElement(xeThresholdRows, "tr", 1), "td", 0)));
-            double lowerTol = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(XMLFile.FindElement(xeThresholdRows, "tr", 1), "td", 1)));
+            double upperTol = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(XMLFile.FindElement(xeThresholdRows, "tr", 1), "td", 0)), CultureInfo.InvariantCulture);
+            double lowerTol = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(XMLFile.FindElement(xeThresholdRows, "tr", 1), "td", 1)), CultureInfo.InvariantCulture);
             this._prefixFeatureName = XMLFile.GetElementValue(XMLFile.FindElement(xesRows.FirstOrDefault(), "th", 0));
             ImpEventArgs iea = new ImpEventArgs()
             {
@@ -297,9 +306,9 @@ namespace DBHandler
                     XElement worKrow = xesRows[i];
                     string featureName = string.Format("{0}{1}", this._prefixFeatureName, i);
                     Point3D xyz = new Point3D();
-                    xyz.X = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 1)));
-                    xyz.Y = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 2)));
-                    xyz.Z = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 3)));
+                    xyz.X = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 1)), CultureInfo.InvariantCulture);
+                    xyz.Y = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 2)), CultureInfo.InvariantCulture);
+                    xyz.Z = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 3)), CultureInfo.InvariantCulture);
 
                     Part_Feature part_Feature = this._part.Part_Features.FirstOrDefault(p => p.Feature_Name == featureName);
                     if (part_Feature == null)
@@ -333,9 +342,9 @@ namespace DBHandler
                     // whole feature step fails.
                     XElement xesWorkRow = xesWorkRows[i];
                     Point3D xyzError = new Point3D();
-                    xyzError.X = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesWorkRow, new string[] { "th", "td" }, 1)));
-                    xyzError.Y = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesWorkRow, new string[] { "th", "td" }, 2)));
-                    xyzError.Z = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesWorkRow, new string[] { "th", "td" }, 3)));
+                    xyzError.X = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesWorkRow, new string[] { "th", "td" }, 1)), CultureInfo.InvariantCulture);
+                    xyzError.Y = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesWorkRow, new string[] { "th", "td" }, 2)), CultureInfo.InvariantCulture);
+                    xyzError.Z = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesWorkRow, new string[] { "th", "td" }, 3)), CultureInfo.InvariantCulture);
                     this.AddFeatureXYZDimensions(part_Feature, upperTol, lowerTol, xyzError);
 
                     iea.Current++;
@@ -455,10 +464,10 @@ namespace DBHandler
                     for (int j = 1; j < xesRowAxises.Count; j++)
                     {
                         string dimensionAxisName = XMLFile.GetElementValue(xesRowAxises[j]);
-                        double axisNominal = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesRow, new string[] { "th", "td" }, j)));
+                        double axisNominal = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesRow, new string[] { "th", "td" }, j)), CultureInfo.InvariantCulture);
                         // The stored actual is the nominal plus the reported deviation, for
                         // example nominal 120.0 and deviation -0.3 give 119.7.
-                        double axisValue = (axisNominal + Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesTargeRow, new string[] { "th", "td" }, j))));
+                        double axisValue = (axisNominal + Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(xesTargeRow, new string[] { "th", "td" }, j)), CultureInfo.InvariantCulture));
                         Part_Dim_Feat part_Dimension = this._part.Part_Dim_Feats.FirstOrDefault(p => p.Dimension_Name == dimensionName);
                         if (part_Dimension == null)
                         {
