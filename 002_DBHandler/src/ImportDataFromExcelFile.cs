@@ -172,6 +172,11 @@ namespace DBHandler
                     object cols = range.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, range, null);
                     int recordMaxrow = (int)ros.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, ros, null);
                     int recordMaxcol = (int)cols.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, cols, null);
+                    int firstRow = (int)range.GetType().InvokeMember("Row", BindingFlags.GetProperty, null, range, null);
+                    int firstCol = (int)range.GetType().InvokeMember("Column", BindingFlags.GetProperty, null, range, null);
+                    recordMaxrow += firstRow - 1;
+                    recordMaxcol += firstCol - 1;
+                    object cells = worksheet.GetType().InvokeMember("Cells", BindingFlags.GetProperty, null, worksheet, null);
                     //
                     args.Max = recordMaxrow;
                     args.Current = 0;
@@ -186,9 +191,9 @@ namespace DBHandler
                         ld.Datas = new List<string>();
                         for (int j = 1; j <= recordMaxcol; j++)
                         {
-                            // Indices are relative to the used range and one-based, so row 1 is
-                            // the first used row, not necessarily sheet row 1.
-                            object cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, new object[] {i , j});
+                            // Indices are absolute sheet positions and one-based, so row 1 is
+                            // sheet row 1 even when the used range starts lower.
+                            object cell = cells.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, cells, new object[] {i , j});
                             object value = cell.GetType().InvokeMember("Value", BindingFlags.GetProperty, null, cell, null);
                             if (null == value)
                             {
@@ -223,6 +228,7 @@ namespace DBHandler
                     //By assign the documents to null,the num of Process instances of \"Microsoft Office Excel exe\" in Windows Task Manager decreas to 0 after the report document has been export.
                     cols = null;
                     ros = null;
+                    cells = null;
                     range = null;
                     worksheet = null;
 
@@ -544,6 +550,12 @@ namespace DBHandler
                 if (!vm.FeatureName.IsAvailable && !vm.DimensionName.IsAvailable) return false;
                 if (string.IsNullOrEmpty(vm.FeatureName.Value)  && string.IsNullOrEmpty(vm.DimensionName.Value)) return false;
 
+                // Nominal and tolerances must parse as numbers before anything is queued; a blank
+                // or text cell throws and the whole variable is skipped through the catch below.
+                double nominal = double.Parse(vm.Nominal.Value);
+                double upper = double.Parse(vm.Upper.Value);
+                double lower = double.Parse(vm.Lower.Value);
+
                 Part_Dim_Feat pdf = null;
                 // When only one of feature and dimension is mapped, the lookup matches on that one
                 // name alone and takes the first hit.
@@ -565,10 +577,12 @@ namespace DBHandler
                     pdf.Part = _part;
                     DB.Part_Dim_Feats.InsertOnSubmit(pdf);
                 }
-                // Names are written back even on a matched row, so a match found by one name alone
-                // also gets the other mapped value.
-                pdf.Feature_Name = vm.FeatureName.Value;
-                pdf.Dimension_Name = vm.DimensionName.Value;
+                // Mapped names are written back even on a matched row; an unmapped name is kept on
+                // a matched row.
+                if (vm.FeatureName.IsAvailable || null == pdf.Feature_Name)
+                    pdf.Feature_Name = vm.FeatureName.Value;
+                if (vm.DimensionName.IsAvailable || null == pdf.Dimension_Name)
+                    pdf.Dimension_Name = vm.DimensionName.Value;
 
                 // Without an axis mapping the feature row may already be queued for insert, yet no
                 // variable is added for it.
@@ -592,11 +606,10 @@ namespace DBHandler
                     vn.Variable = variable;
                     DB.Variable_Nominals.InsertOnSubmit(vn);
                 }
-                // Nominal and tolerances must parse as numbers; a blank or text cell throws and
-                // the whole variable is skipped through the catch below.
-                vn.Nominal = double.Parse(vm.Nominal.Value);
-                vn.Upper_Tolerance = double.Parse(vm.Upper.Value);
-                vn.Lower_Tolerance = double.Parse(vm.Lower.Value);
+                // Nominal and tolerances were parsed above.
+                vn.Nominal = nominal;
+                vn.Upper_Tolerance = upper;
+                vn.Lower_Tolerance = lower;
                 // The lower tolerance is stored as a negative offset from nominal, so a positive
                 // entry is flipped. Example: 0.05 becomes -0.05, while -0.05 is kept.
                 if ( vn.Lower_Tolerance > 0)
