@@ -315,11 +315,13 @@ namespace DBHandler
                                 LineObjectLegacyDP lo = new LineObjectLegacyDP(this, sLine);
 
                                 // A false result from any record aborts the whole import here. The
-                                // early return skips the final SubmitChanges and the end event, so
-                                // changes queued since the last batch are never submitted. The
-                                // finally block still unlocks the tables.
+                                // early return skips the final SubmitChanges, so changes queued
+                                // since the last batch are never submitted; the end event is raised
+                                // with an Error state. The finally block still unlocks the tables.
                                 if (!Import_LineObject(lo))
                                 {
+                                    args.State = ImpEventStates.Error;
+                                    FireEndImportingEvent(args, false);
                                     return;
                                 }
 
