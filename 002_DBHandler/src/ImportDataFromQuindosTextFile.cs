@@ -180,8 +180,14 @@ namespace DBHandler
             }
             finally
             {
-                QuindosTextFileImp.DB.SubmitChanges();
-                QuindosTextFileImp.DB.UnlockAllTables();
+                try
+                {
+                    QuindosTextFileImp.DB.SubmitChanges();
+                }
+                finally
+                {
+                    QuindosTextFileImp.DB.UnlockAllTables();
+                }
             }
         }
         bool Import_Parts()
