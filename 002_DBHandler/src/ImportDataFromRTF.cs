@@ -297,7 +297,7 @@ namespace DBHandler
                 int iEnd = line.IndexOf(field) + field.Length + 1;
                 // Fields running past the end of the line are not recorded; a repeated field name
                 // would make Add throw.
-                if (iEnd > line.Length)
+                if (iEnd > line.Length + 1)
                     break;
                 
                 DataInfo.Add(field, iEnd - iStart);
