@@ -81,7 +81,7 @@ namespace DBHandler
             DateTime fileDate = new DateTime();
             // Date and time are taken from the second-to-last and third-to-last words, so a
             // "FILE:" line needs at least three words after the name.
-            int count = lineobject.Datas.Count() - 2;
+            int count = lineobject.Datas.Count() - 3;
             DateTimeFormatInfo dtfi = new DateTimeFormatInfo();
             // The date is read as month/day/two-digit-year whatever the user's culture is.
             dtfi.ShortDatePattern = "MM/dd/yy";
@@ -93,6 +93,7 @@ namespace DBHandler
             if (e.PropertyName == "IsSelected")
             {
                 // Notifies both lists because the run list depends on which parts are selected.
+                _transactions = null;
                 SendPropertyChanged("Parts");
                 SendPropertyChanged("Transactions");
             }
@@ -102,10 +103,12 @@ namespace DBHandler
         {
             get
             {
-                // The list is rebuilt on every read so that it follows the current part selection.
-                // Each read gives back new objects and drops any selection kept only on the old
-                // ones.
-                InitializeTransactionsList();
+                // The list is rebuilt when the part selection changes so that it follows it.
+                // Between changes the same objects are returned and keep their selection.
+                if (_transactions == null)
+                {
+                    InitializeTransactionsList();
+                }
                 return _transactions;
             }
         }
@@ -305,8 +308,14 @@ namespace DBHandler
             {
                 // Runs even after an exception, so the pending inserts are saved and the tables
                 // are always unlocked.
-                DB.SubmitChanges();
-                DB.UnlockAllTables();
+                try
+                {
+                    DB.SubmitChanges();
+                }
+                finally
+                {
+                    DB.UnlockAllTables();
+                }
             }
         }
         /// <summary>

@@ -272,10 +272,10 @@ namespace Tests.Import
         public void TmpFile_PartsAndTransactions()
         {
             var imp = Load(new ImportDataFromTmpFile(), ".tmp",
-                "FILE: BRACKET LH A1 03/14/21 10:22",
+                "FILE: BRACKET LH 03/14/21 10:22 A1",
                 "DIM: D1 HOLE1 X 10 0.1 0.1 10.02",
                 "TRACE: Operator = Bob",
-                "FILE: PLATE A2 03/15/21 11:00",
+                "FILE: PLATE 03/15/21 11:00 A2",
                 "DIM: D2 HOLE2 Y 20 0.2 -0.2 19.95");
             Assert.Equal(new[] { "BRACKET LH", "PLATE" }, imp.Parts.Select(p => p.RefObject));
             // New items come up selected, so every run of the selected parts can be imported.
