@@ -186,7 +186,9 @@ namespace DBHandler
                 string sNominal = GetCellString(sheet, i, iIndex++);
                 string sUpTolerance = GetCellString(sheet, i, iIndex++);
 
-                // Unlike the other sheets, a row with an empty part name is not skipped here.
+                // Like the other sheets, a row with an empty part name is skipped here.
+                if (String.IsNullOrEmpty(sPartName))
+                    continue;
                 Part part = ImportPart(sPartName, String.Empty, String.Empty, String.Empty);
                 // find variable dim
                 Part_Dim_Feat p = !String.IsNullOrEmpty(sFeatureName) && !String.IsNullOrEmpty(sDimensionName) ? part.Part_Dim_Feats.Where(p1 => p1.Feature_Name == sFeatureName && p1.Dimension_Name == sDimensionName).FirstOrDefault() :
