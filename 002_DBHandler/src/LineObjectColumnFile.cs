@@ -43,13 +43,11 @@ namespace DBHandler
         {
             // The order matters: transactions hang off _part and the later steps iterate
             // _transactionList, so part and transactions must exist first.
-            Import_Part();
-            Import_Transaction();
-            Import_TraceValues();
-            Import_VariablesRecord();
+            if (!Import_Part() || !Import_Transaction() || !Import_TraceValues() || !Import_VariablesRecord())
+                return false;
 
             // Every insert from the steps above is queued and written here in one submit; a step
-            // that returned false simply adds nothing.
+            // that returned false stops the row before this submit.
             DB.SubmitChanges();
 
             return true;
