@@ -77,7 +77,7 @@ namespace DBHandler
                     // Trace (31) and data (25) lines carry the date as dash-separated parts: year,
                     // month, day, hour, minute, second. For example, "07-03-15-14-30-00" gives 15
                     // March 2007 14:30:00.
-                    var values = Transaction_Date_s.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+                    var values = (Transaction_Date_s ?? "").Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
                     // Any other number of parts leaves the date at MinValue, and a non-numeric
                     // part makes int.Parse throw.
                     if (values.Count() == 6)
@@ -350,7 +350,7 @@ namespace DBHandler
                     // tolerance line.
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -378,7 +378,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -406,7 +406,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -434,7 +434,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -462,7 +462,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -490,7 +490,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -518,7 +518,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -548,7 +548,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -576,7 +576,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
@@ -604,7 +604,7 @@ namespace DBHandler
                     LineObject next = this.Next;
                     for (int loop = 0; loop < 3; loop++)
                     {
-                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24)
+                        if (next == null || (next as LineObjectLegacyDP).TypeID == 24 || (next as LineObjectLegacyDP).TypeID == 21)
                         {
                             break;
                         }
