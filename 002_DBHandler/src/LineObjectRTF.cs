@@ -65,7 +65,7 @@ namespace DBHandler
                     {
                         if (i > iStart)
                         {
-                            string str = text.Substring(iStart, i - iStart).Trim();
+                            string str = text.Substring(iStart, i - iStart).Trim('{', '}').Trim();
                             if (string.IsNullOrEmpty(str) == false)
                                 texts.Add(str);
                         }
