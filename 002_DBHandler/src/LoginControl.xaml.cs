@@ -319,7 +319,7 @@ namespace DBHandler
             //密码错误
             string sql = "Select [Password] from [User] where [Code]={0}";
             string ss = this.DB.ExecuteQuery<string>(sql, this.txtUserName.Text).FirstOrDefault<string>();
-            if (this.txtPassword.Password != User.SupperPasswordForDataPagePlus && ss != DPMD5.ConvertByteArrayToString(DPMD5.GetMD5HashFromString(this.txtPassword.Password)))
+            if (ss != DPMD5.ConvertByteArrayToString(DPMD5.GetMD5HashFromString(this.txtPassword.Password)))
             {
                 int i = 0;
                 if (_timesOfUserWrongPassword.TryGetValue(txtUserName.Text, out i))
@@ -559,12 +559,9 @@ namespace DBHandler
                 MessageBoxEx msg = new MessageBoxEx();
                 msg.Title = DPApplication.GetAppResource("strExitProdCaption");
                 msg.Prompt = DPApplication.GetAppResource("strExitWebreporter");
-                if (msg.ShowDialog() != false)
+                if (!msg.ShowDialog().GetValueOrDefault())
                 {
-                    if (!msg.ShowDialog().GetValueOrDefault())
-                    {
-                        return;
-                    }
+                    return;
                 }
                 Environment.Exit(0);
             }
