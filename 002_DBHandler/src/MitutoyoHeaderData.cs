@@ -82,6 +82,7 @@ namespace DBHandler
                     }
 
                     this.SendPropertyChanged("MitutoyoTextFileImp");
+                    this.SendPropertyChanged("Value");
                 }
             }
         }
