@@ -151,8 +151,12 @@ namespace DBHandler
         {
            
 
-            // Does not look at OpMode. A map still in New and not confirmed is never added to the
-            // product.
+            // A map still in New and not confirmed is added to the product before closing.
+            if (this.OpMode == VariableOpModes.New && this.SelectedVariableMap != null &&
+                this.CurrentProduct.VariableMaps.Contains(this.SelectedVariableMap) == false)
+            {
+                this.CurrentProduct.AddVariableMap(this.SelectedVariableMap);
+            }
             this.DialogResult = true;
         }
 
