@@ -238,7 +238,7 @@ namespace DBHandler
             this.Axis = ele.ReadAttributeValue("Axis", this.Axis);
 
             // Norminal is a misspell in older version.
-            if (ele.FindElement("Norminal") != null)
+            if (ele.Attribute("Norminal") != null)
             {
                 this.Nominal = ele.ReadAttributeValueAsDouble("Norminal", this.Nominal);
             }
