@@ -62,7 +62,7 @@ namespace DBHandler
             // A duplicate needs both names equal, compared case-sensitively; the same variable
             // name under another feature is accepted.
             List<Variable> varsList = 
-                _varList.Where(var => var.Part_Dim_Feat.Feature_Name == FeatName && var.Variable_Name == VarName).
+                (_varList ?? new List<Variable>()).Where(var => var.Part_Dim_Feat.Feature_Name == FeatName && var.Variable_Name == VarName).
                 ToList();
             if (varsList.Count > 0)
             {
