@@ -91,8 +91,8 @@ namespace DBHandler
         }
 
         /// <summary>
-        /// Only Add and Remove carry indexes that need shifting by the extra count. For example, a
-        /// source add at index 0 with 3 extras is reported at 3. Other actions are passed on
+        /// Add, Remove, Replace and Move carry indexes that need shifting by the extra count. For
+        /// example, a source add at index 0 with 3 extras is reported at 3. Reset is passed on
         /// unchanged.
         /// </summary>
         private void _dataSource_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -107,6 +107,14 @@ namespace DBHandler
             {
                 //扩增数据的index
                 e = new NotifyCollectionChangedEventArgs(e.Action, e.OldItems, e.OldStartingIndex + _extraData.Count);
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Replace)
+            {
+                e = new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.OldItems, e.NewStartingIndex + _extraData.Count);
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Move)
+            {
+                e = new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.NewStartingIndex + _extraData.Count, e.OldStartingIndex + _extraData.Count);
             }
             // The wrapper is sent as the sender so listeners see one collection, not the source.
             OnCollectionChanged(this, e);
@@ -128,7 +136,14 @@ namespace DBHandler
         public ObservableCollection<T> Source
         {
             get { return _dataSource; }
-            set { _dataSource = value; }
+            set
+            {
+                if (_dataSource != null)
+                    _dataSource.CollectionChanged -= _dataSource_CollectionChanged;
+                _dataSource = value;
+                if (_dataSource != null)
+                    _dataSource.CollectionChanged += _dataSource_CollectionChanged;
+            }
         }
 
 
@@ -176,8 +191,11 @@ namespace DBHandler
         {
             if (_extraData.Contains(item))
                 return _extraData.IndexOf(item);
-            else 
-                return GetIndex(item) + _extraData.Count;
+            else
+            {
+                int i = GetIndex(item);
+                return i < 0 ? -1 : i + _extraData.Count;
+            }
         }
 
         /// <summary>
@@ -209,8 +227,6 @@ namespace DBHandler
                 throw new InvalidOperationException();
             }
             _dataSource.Insert(index - _extraData.Count, item);
-            this.OnCollectionChanged(this, new NotifyCollectionChangedEventArgs(
-                NotifyCollectionChangedAction.Add, item));
         }
 
         public T this[int index]
@@ -237,12 +253,7 @@ namespace DBHandler
             {
                 throw new InvalidOperationException();
             }
-            // The event args are built before the removal, while the item can still be read at
-            // that index.
-            NotifyCollectionChangedEventArgs remove_ne = new NotifyCollectionChangedEventArgs(
-                NotifyCollectionChangedAction.Remove, _dataSource[index - _extraData.Count]);
             _dataSource.RemoveAt(index - _extraData.Count);
-            this.OnCollectionChanged(this, remove_ne);
         }
 
         #endregion
@@ -265,7 +276,8 @@ namespace DBHandler
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            _dataSource.CopyTo(array, arrayIndex);
+            _extraData.CopyTo(array, arrayIndex);
+            _dataSource.CopyTo(array, arrayIndex + _extraData.Count);
         }
 
         public bool Remove(T item)
@@ -273,12 +285,12 @@ namespace DBHandler
 
             bool result = true;
             NotifyCollectionChangedEventArgs remove_ne
-                = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, 0);
+                = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, IndexOf(item));
             // An item held in both lists is removed from the extra rows only.
             if (_extraData.Contains(item))
                 result = _extraData.Remove(item);
             else
-                result = _dataSource.Remove(item);
+                return _dataSource.Remove(item);
             if (result)
                 this.OnCollectionChanged(this, remove_ne);
             return result;
@@ -286,7 +298,7 @@ namespace DBHandler
 
         public void Clear()
         {
-            _dataSource = null;
+            _dataSource.Clear();
         }
 
         public int Count
