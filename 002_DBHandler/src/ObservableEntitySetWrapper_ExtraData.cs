@@ -121,7 +121,14 @@ namespace DBHandler
         public EntitySet<T> Source
         {
             get { return _dataSource; }
-            set { _dataSource = value; }
+            set
+            {
+                if (_dataSource != null)
+                    _dataSource.ListChanged -= new ListChangedEventHandler(_dataSource_ListChanged);
+                _dataSource = value;
+                if (_dataSource != null)
+                    _dataSource.ListChanged += new ListChangedEventHandler(_dataSource_ListChanged);
+            }
         }
 
 
@@ -164,7 +171,8 @@ namespace DBHandler
         {
             if (_extraData.Contains(item))
                 return _extraData.IndexOf(item);
-            else return GetIndex(item) + _extraData.Count;
+            int sourceIndex = GetIndex(item);
+            return sourceIndex < 0 ? -1 : sourceIndex + _extraData.Count;
         }
 
         /// <summary>
@@ -196,8 +204,6 @@ namespace DBHandler
                 throw new InvalidOperationException();
             }
             _dataSource.Insert(index - _extraData.Count, item);
-            this.OnCollectionChanged(this, new NotifyCollectionChangedEventArgs(
-                NotifyCollectionChangedAction.Add, item));
         }
 
         public T this[int index]
@@ -253,7 +259,8 @@ namespace DBHandler
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            _dataSource.CopyTo(array, arrayIndex);
+            _extraData.CopyTo(array, arrayIndex);
+            _dataSource.CopyTo(array, arrayIndex + _extraData.Count);
         }
 
         /// <summary>
@@ -264,7 +271,7 @@ namespace DBHandler
 
             bool result = true;
             NotifyCollectionChangedEventArgs remove_ne 
-                = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, 0);
+                = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, IndexOf(item));
             if (_extraData.Contains(item))
                 result = _extraData.Remove(item);
             else
@@ -276,7 +283,7 @@ namespace DBHandler
 
         public void Clear()
         {
-            _dataSource = null;
+            _dataSource.Clear();
         }
 
         public int Count
