@@ -87,7 +87,7 @@ namespace DBHandler
                 // A value equal to its default is not stored, and a missing row is how GetValue
                 // knows to return the default. Equality goes by ToString, so int 5 and double 5.0
                 // both give "5" and count as the default.
-                if (value == null && defaultValue == null
+                if (value == null
                     || value != null && defaultValue != null && value.ToString() == defaultValue.ToString())
                 {
                     if (optionValue != null)
