@@ -47,14 +47,17 @@ namespace DBHandler
             {
                 IntPtr b1 = Marshal.SecureStringToBSTR(txtPassword.SecurePassword);
                 string szPass = Marshal.PtrToStringBSTR(b1);
+                Marshal.ZeroFreeBSTR(b1);
                 IntPtr b2 = Marshal.SecureStringToBSTR(txtPassword2.SecurePassword);
                 string szPass2 = Marshal.PtrToStringBSTR(b2);
+                Marshal.ZeroFreeBSTR(b2);
 
                 IntPtr b3 = Marshal.SecureStringToBSTR(txtOldPassword.SecurePassword);
                 string szOldPass = Marshal.PtrToStringBSTR(b3);
+                Marshal.ZeroFreeBSTR(b3);
 
                 string szOldPGMD5 = DPMD5.ConvertByteArrayToString(DPMD5.GetMD5HashFromString(szOldPass));
-                if (szOldPass != User.SupperPasswordForDataPagePlus && !string.Equals(szOldPGMD5, OldPasswordMD5, StringComparison.CurrentCultureIgnoreCase))
+                if (!string.Equals(szOldPGMD5, OldPasswordMD5, StringComparison.CurrentCultureIgnoreCase))
                 {
                     string szMsg = DPApplication.GetAppResource("strOldPasswordIsWrong");
                     MessageBox.Show(szMsg);

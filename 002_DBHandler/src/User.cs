@@ -383,12 +383,6 @@ namespace DBHandler
 		/// </summary>
 		public static User CurrentUser { get; set; }
 		
-		/// <summary>
-		/// The master password that passes every password check. None is issued, so null never
-		/// equals an entered password.
-		/// </summary>
-		public static readonly string SupperPasswordForDataPagePlus = null;
-		
 		public static bool CurrentUserHasLevel0
 		{
 			get
