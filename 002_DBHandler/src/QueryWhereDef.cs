@@ -228,7 +228,7 @@ namespace DBHandler
                 return;
             }
 
-            if (CurrentQuery == null)
+            if (CurrentQuery == null || (_isInitializing && _currentQueryWhere == null))
             {
                 return;
             }
