@@ -126,6 +126,8 @@ namespace DBHandler
         {
             _buttonManager.SetStatus(DialogButtonsStatusManager.FunctionName.OK);
             SetValue();
+            if (MinSubgroups > MaxSubgroups)
+                return;
             SPCCalculationParameters.Current.SubgroupParams.Submit();
             // Setting DialogResult closes the window and requires it to have been shown with
             // ShowDialog. True also stops the Closed handler from cancelling.
