@@ -34,7 +34,8 @@ namespace DBHandler
             // The fields above are set directly because the CurrentVariable setter uses
             // cbTolerance, which exists only after InitializeComponent. The first variable's
             // default set is what the combo box shows first.
-            this.cbTolerance.ItemsSource = _currentVariable.Variable_Nominals;
+            if (_currentVariable != null)
+                this.cbTolerance.ItemsSource = _currentVariable.Variable_Nominals;
             // Runs on every close path, including the IsCancel Close button and Escape.
             // OverwriteCurrentValues lets database values win over in-memory ones.
             this.Closed += (sender, e) =>
