@@ -1297,8 +1297,8 @@ namespace DBHandler
         {
             // This scans every variable of the part whose feature (or dimension) name matches
             // case-insensitively. Part_Dim_Feat and its Part must be set.
-            var collections = this.Part_Dim_Feat.Part.Variables.Where(p => p.Feature_Name.Equals(name, StringComparison.OrdinalIgnoreCase));
-            if (!bFeatureName) collections = this.Part_Dim_Feat.Part.Variables.Where(p => p.Dimemsion_Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            var collections = this.Part_Dim_Feat.Part.Variables.Where(p => string.Equals(p.Feature_Name, name, StringComparison.OrdinalIgnoreCase));
+            if (!bFeatureName) collections = this.Part_Dim_Feat.Part.Variables.Where(p => string.Equals(p.Dimemsion_Name, name, StringComparison.OrdinalIgnoreCase));
             Part_Alignment alignment = null;
             System.Windows.Media.Media3D.Point3D point = new System.Windows.Media.Media3D.Point3D();
             foreach (var v in collections)
