@@ -35,10 +35,12 @@ namespace DBHandler
 
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
-            // With "Remove from database" checked, the dialog closes without reading the list
+            // With "Remove from database" checked, the dialog closes right after reading the list
             // selection.
             if (IsRemoveFromDB)
             {
+                _selectedVariables.Clear();
+                _selectedVariables.AddRange(VariableListBox.SelectedItems.Cast<Variable>().ToList());
                 DialogResult = true;
                 return;
             }
