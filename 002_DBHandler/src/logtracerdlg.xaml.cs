@@ -313,6 +313,21 @@ namespace DBHandler
                 }
             }
 
+            if (NeedValue2)
+            {
+                if (string.IsNullOrEmpty(SelectedValue2))
+                {
+                    return null;
+                }
+
+                return string.Format("Where {0} {1} '{2}' and '{3}'", SelectedField.FieldName, SelectedOperator, EscapeSqlValue(SelectedValue1), EscapeSqlValue(SelectedValue2));
+            }
+
+            if (SelectedOperator == "CONTAINS")
+            {
+                return string.Format("Where {0} like '%{1}%'", SelectedField.FieldName, EscapeSqlValue(SelectedValue1));
+            }
+
             return string.Format("Where {0} {1} '{2}'", SelectedField.FieldName, SelectedOperator, EscapeSqlValue(SelectedValue1));
         }
 
