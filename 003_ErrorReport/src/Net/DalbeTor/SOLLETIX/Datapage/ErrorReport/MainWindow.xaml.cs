@@ -46,7 +46,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ErrorReport
         }
 
         /// <summary>
-        /// Builds the zip in a "Tmp" folder next to the target file, then deletes that folder, so
+        /// Builds the zip in a new "Tmp_<guid>" folder next to the target file, then deletes that folder, so
         /// the folder chosen must be writable.
         /// </summary>
         private void CreateErrorReportPack(string m_ZipFile)
@@ -98,8 +98,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ErrorReport
 
         private void CreateTargetZipFolder(string CurrentFilePath)
         {
-            // Leftover files from an earlier run in this folder would be packed as well.
-            TargetZipFolder = CurrentFilePath + "\\Tmp";
+            // A new, uniquely named folder is used so that no existing files are packed or deleted.
+            TargetZipFolder = CurrentFilePath + "\\Tmp_" + Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(TargetZipFolder);
 
         }
