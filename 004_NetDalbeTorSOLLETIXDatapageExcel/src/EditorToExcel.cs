@@ -120,7 +120,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
             for (int i = 0; i < _param.VariableList.Count; i++)
             {
                 string index = (i + 2).ToString(); 
-                excelHelper.SetMyFormatConditions("DataViewer", "D3", "K3", "=$B$3", "=$C$3", false, false, 1);
+                excelHelper.SetMyFormatConditions("DataViewer", "D" + index, IndexToColumnName(outputValues.GetLength(1) - 1) + index, "=$B$" + index, "=$C$" + index, false, false, 1);
             }
 
             excelHelper.SaveExcelFile(null);
