@@ -19,9 +19,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
 
             List<string> traces = GetAllTraces();
 
-            // Rows are sized from the first variable's value count times the number of variables,
-            // plus the header lines and one title row.
-            object[,] filledList = new object[HeaderLines + 1 + _param.VariableList.Count * _param.VariableList[0].TransDataList.Count, traces.Count + 2];
+            // Rows are sized from the total value count of all variables, plus the header lines
+            // and one title row.
+            object[,] filledList = new object[HeaderLines + 1 + _param.VariableList.Sum(v => v.TransDataList.Count), traces.Count + 2];
 
             filledList[HeaderLines, 0] = "Variable";
             filledList[HeaderLines, 1] = "DateTime";
@@ -29,6 +29,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
             for (int j = 0; j < traces.Count; j++)
                 filledList[HeaderLines, 2 + j] = traces[j];
 
+            int row = HeaderLines + 1;
             for (int i = 0; i < _param.VariableList.Count; i++)
             {
                 VariableCurrentIndex = i; // update progressbar
@@ -46,7 +47,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                         if (value < LSL || value > USL)
                         {
                             for (int k = 0; k < listLine.Count; k++)
-                                filledList[HeaderLines + 1 + i, k] = listLine[k];
+                                filledList[row, k] = listLine[k];
+                            row++;
                         }
                     }
                     else
@@ -61,7 +63,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                             if (value < target2 || value > target1)
                             {
                                 for (int k = 0; k < listLine.Count; k++)
-                                    filledList[HeaderLines + 1 + i, k] = listLine[k];
+                                    filledList[row, k] = listLine[k];
+                                row++;
                             }
                             else
                             {
@@ -72,7 +75,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                                     if (value < LSL || value > USL)
                                     {
                                         for (int k = 0; k < listLine.Count; k++)
-                                            filledList[HeaderLines + 1 + i, k] = listLine[k];
+                                            filledList[row, k] = listLine[k];
+                                        row++;
                                     }
                                 }
                             }
@@ -127,6 +131,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                 }
                 catch (Exception)
                 {
+                    listline.Add(String.Empty);
                 }
             }
             return listline;
