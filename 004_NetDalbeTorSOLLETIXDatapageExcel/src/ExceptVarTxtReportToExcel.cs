@@ -26,10 +26,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
             tmpStrs.Add("DEV/NOM");
             tmpStrs.Add(_param.TextReportOpt.ExceptionReportOptions.RegExceptTraceName.Value);
 
-            // Rows are sized from the first variable's reading count, so the array only covers
-            // every reading when all variables have that many. Only out-of-limit readings get a
-            // row; unused rows stay null.
-            object[,] values = new object[HeaderLines + 1 + _param.VariableList.Count * _param.VariableList[0].TransDataList.Count, tmpStrs.Count];
+            // Rows are sized from the total reading count of all variables, so the array covers
+            // every reading. Only out-of-limit readings get a row; unused rows stay null.
+            object[,] values = new object[HeaderLines + 1 + _param.VariableList.Sum(v => v.TransDataList.Count), tmpStrs.Count];
             for (int i = 0; i < tmpStrs.Count; i++)
                 values[HeaderLines, i] = tmpStrs[i];
             tmpStrs.Clear();
