@@ -69,7 +69,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                 
                 for( int i = 0; i < cncValues.Count; i++ )
                 {
-                    string filename = GetFileName(directory, cncValues[i] );
+                    string filename = GetFileName(directory, cncValues[i], cncValues.Count > 1);
 
                     CreateFile(filename, cncValues[i]);
                 }
@@ -402,15 +402,22 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
         
         /// <summary>
         /// In template mode each CNC gets "&lt;cnc&gt;.xls" in the timestamped folder, and the
-        /// single workbook gets "XBarR.xls". Otherwise every call returns the configured path.
+        /// single workbook gets "XBarR.xls". Otherwise the configured path is used, with
+        /// "_&lt;cnc&gt;" added before the extension when the CNC trace splits the data over
+        /// several workbooks.
         /// </summary>
-        private string GetFileName(string directory, string cncValue)
+        private string GetFileName(string directory, string cncValue, bool isOneOfSeveral = false)
         {
             string fileName = _param.FilePathName;
 
             if (IsXBarRForJalriLin)
             {
                 fileName = directory + "\\" + cncValue + ".xls";
+            }
+            else if (isOneOfSeveral)
+            {
+                string extension = Path.GetExtension(fileName);
+                fileName = fileName.Substring(0, fileName.Length - extension.Length) + "_" + cncValue + extension;
             }
 
             return fileName;
