@@ -13,6 +13,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         public static extern IntPtr GetWindowDC(IntPtr hWnd);
 
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         [System.Runtime.InteropServices.DllImport("gdi32.dll")]
         public static extern bool BitBlt(IntPtr hdcDest, int xDest, int yDest, int width, int height, IntPtr hdcSrc, int xSrc, int ySrc, int rop);
     }

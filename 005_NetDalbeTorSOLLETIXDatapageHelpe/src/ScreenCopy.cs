@@ -24,10 +24,13 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             Bitmap bitmap = new Bitmap(Width, Height);
             Graphics g = Graphics.FromImage(bitmap);
             IntPtr dc1 = g.GetHdc();//DC全屏截图
-            IntPtr dc2 = DllImport.GetWindowDC(DllImport.GetDesktopWindow());
+            IntPtr desktopWnd = DllImport.GetDesktopWindow();
+            IntPtr dc2 = DllImport.GetWindowDC(desktopWnd);
             // Raster op 13369376 is SRCCOPY, a plain pixel copy.
             DllImport.BitBlt(dc1, 0, 0, Width, Height, dc2, 0, 0, 13369376);
             g.ReleaseHdc(dc1);
+            DllImport.ReleaseDC(desktopWnd, dc2);
+            g.Dispose();
             return bitmap;
         }
         
@@ -46,6 +49,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                 image = new Bitmap(desktopBounds.Width, desktopBounds.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
                 Graphics g = Graphics.FromImage(image);
                 g.CopyFromScreen(desktopBounds.X, desktopBounds.Y, 0, 0, desktopBounds.Size, CopyPixelOperation.SourceCopy);
+                g.Dispose();
             }
             catch { }
             return image;
