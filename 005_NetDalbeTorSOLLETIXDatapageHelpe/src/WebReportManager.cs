@@ -157,6 +157,12 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             }
             catch (Exception ex)
             {
+                if (_serviceHost != null && _serviceHost.State != CommunicationState.Opened)
+                {
+                    _serviceHost.Abort();
+                    _serviceHost = null;
+                }
+
                 ExceptionHandler.ThrowException(ex);
 
                 return false;
