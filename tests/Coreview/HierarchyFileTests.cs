@@ -70,7 +70,11 @@ namespace Tests.Coreview
             string cthf = Path.GetTempFileName(), other = Path.GetTempFileName();
             File.WriteAllBytes(cthf, Write(Tree));
             File.WriteAllText(other, "CtHFX not one");
-            Assert.True(HierarchyFile.isHierarchyFile(cthf));
+            // A file that another reader holds open is still checked.
+            using (File.Open(cthf, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.True(HierarchyFile.isHierarchyFile(cthf));
+            }
             Assert.False(HierarchyFile.isHierarchyFile(other));
             File.Delete(cthf);
             File.Delete(other);

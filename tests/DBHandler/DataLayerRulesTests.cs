@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using System.Linq;
 using DBHandler;
 using Microsoft.Win32;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
@@ -19,6 +21,24 @@ namespace Tests.DBHandler
                 saved.Save();
                 Assert.Equal("7", DPReg.GetRegValue(saved.FullKey, "T0"));
             }
+        }
+
+        /// <summary>
+        /// The query list shows its extra rows first, then the stored queries.
+        /// </summary>
+        [Fact]
+        public void ExtraRowsComeBeforeTheSourceItems()
+        {
+            ObservableCollection<string> source = new ObservableCollection<string> { "a", "b" };
+            ObservableCollectionWrapper_ExtraData<string> wrapper = new ObservableCollectionWrapper_ExtraData<string>(source);
+            wrapper.AddExtraData("all");
+            int events = 0;
+            wrapper.CollectionChanged += (s, e) => events++;
+            wrapper.Insert(2, "c");
+            Assert.Equal(new object[] { 1, -1 }, new object[] { events, wrapper.IndexOf("x") });
+            Assert.Equal(new[] { "all", "a", "c", "b" }, wrapper.ToList());
+            wrapper.Clear();
+            Assert.Equal(new[] { "all" }, wrapper.ToList());
         }
 
         [Theory]

@@ -151,6 +151,25 @@ namespace Tests.Excel
             }
         }
 
+        /// <summary>
+        /// Every out-of-limit reading gets its own row, also when a later variable has more
+        /// readings than the first.
+        /// </summary>
+        [Theory]
+        [InlineData("OutOfSpec")]
+        [InlineData("ExceptVar")]
+        public void ToExcel_ExceptionReportListsEveryReading(string type)
+        {
+            string dataFile = Path.Combine(_dir, "data.xml");
+            new XElement("Root", new XElement("PartInfo", new XElement("PartName", "P1"), new XElement("PartRevision", "A"), new XElement("SerialNumber", "S1")),
+                new XElement("Features", Variable("D1", 10, "", 10.3), Variable("D2", 5, "", 5.5, 5.6, 4.5))).Save(dataFile);
+            Export(type, dataFile: dataFile);
+            using (FileStream fs = File.OpenRead(Path.Combine(_dir, "out.xls")))
+            {
+                Assert.Equal("3/5/2024 9:00:00 AM", Text(Cell(new HSSFWorkbook(fs).GetSheetAt(0), 9, 2)));
+            }
+        }
+
         [Fact]
         public void ToExcel_WritesCsv()
         {

@@ -212,7 +212,7 @@ namespace Tests.Import
                 @"{\rtf1\ansi",
                 @"\trowd\cellx1000\cellx2000\cellx3000\cellx4000\cellx5000 \intbl PART\cell FEATURENAME\cell AXIS\cell MEASURED\cell DATETIME\cell\row",
                 @"\trowd\cellx1000\cellx2000\cellx3000\cellx4000\cellx5000 \intbl R1\cell HOLE1\cell X\cell 10.02\cell 2021-03-14\cell\row",
-                @"\trowd\cellx1000\cellx2000\cellx3000\cellx4000\cellx5000 \intbl R2\cell HOLE2\cell Y\cell 19.9\cell 2021-03-15\cell\row",
+                @"\trowd\cellx1000\cellx2000\cellx3000\cellx4000\cellx5000 \intbl {\b R2}\cell HOLE2\cell Y\cell 19.9\cell 2021-03-15\cell\row",
                 "}");
             Assert.Equal(new[] { "PART", "FEATURENAME", "AXIS", "MEASURED", "DATETIME" }, imp.Columns.Select(p => p.MappedFieldName));
             var r = Row(imp, 1);
@@ -281,6 +281,9 @@ namespace Tests.Import
             // New items come up selected, so every run of the selected parts can be imported.
             imp.Parts.ForEach(p => p.IsSelected = true);
             Assert.Equal(2, imp.Transactions.Count(t => t.IsSelected));
+            // A run the user clears stays cleared until the part selection changes.
+            imp.Transactions[0].IsSelected = false;
+            Assert.False(imp.Transactions[0].IsSelected);
             imp.Parts[0].IsSelected = false;
             string format = SystemOptions.Current.SystemGeneralParams.DateTimeDisplayFormat;
             Assert.Equal("PLATE " + new DateTime(2021, 3, 15, 11, 0, 0).ToString(format), imp.Transactions.Single().RefObject);
@@ -291,10 +294,10 @@ namespace Tests.Import
         [Fact]
         public void DravatiaHtml_LoadsAsXml()
         {
-            const string html = "<html><body><p><h3>TUBE1</h3><table><tr><th>P</th><th>X</th></tr><tr><td>1</td><td>10.5</td></tr></table></p></body></html>";
+            const string html = "<html><body><p><h3>TUBE1</h3><table><tr><th>P</th><th>Q</th><th>X</th></tr><tr><td>1</td><td></td><td>10.5</td></tr></table></p></body></html>";
             Load(new ImportDataFromDravatiaMeasurementReport(), ".html", html);
             var p = XDocument.Parse(ImportDataFromDravatiaMeasurementReport.ConvertHtmlToXml(html)).Root.Element("body").Element("p");
-            Assert.Equal(new[] { "TUBE1", "10.5" }, new[] { p.Element("h3").Value.Trim(), p.Descendants("td").Last().Value.Trim() });
+            Assert.Equal(new[] { "TUBE1", "10.5" }, new[] { p.Element("h3").Value.Trim(), p.Descendants("td").ElementAt(2).Value.Trim() });
         }
 
         [Fact]

@@ -38,6 +38,9 @@ namespace Tests.UI
                 MitutoyoVariableMap readMap = read.VariableMaps.Single();
                 Assert.Equal(new object[] { "HOLE1", null, "X", 10.5, 0.1, -0.2, 5 }, new object[] { readMap.FeatureName, readMap.DimensionName, readMap.Axis, readMap.Nominal, readMap.Upper, readMap.Lower, readMap.MeasureNo });
                 Assert.Equal(new[] { "K0", "K1", "K2", "K3" }, readMap.Keywords.Select(p => p.Keyword));
+                // Older files spell the nominal attribute "Norminal".
+                readMap.LoadProperties(new System.Xml.Linq.XElement("Variable", new System.Xml.Linq.XAttribute("Norminal", 3.5)));
+                Assert.Equal(3.5, readMap.Nominal);
             }
             finally
             {
