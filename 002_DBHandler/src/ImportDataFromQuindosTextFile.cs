@@ -1,623 +1,319 @@
 using System;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.ComponentModel;
-using System.Linq;
+using System.Windows.Controls;
+using System.Windows.Data;
 using System.Xml.Linq;
-using System.IO;
-using System.Text.RegularExpressions;
-using System.Data;
+using System.Linq;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
-using System.Data.Linq;
+using System.Collections.ObjectModel;
+using System.IO;
 
 namespace DBHandler
 {
-    /// <summary>
-    /// Import settings for one product: where the part number and date sit in the report header,
-    /// plus the trace fields. Import() writes one report into the database using these mappings.
-    /// </summary>
-    public class QuindosProduct : INotifyPropertyChanged
+	#region Quindos Text File
+	/// <summary>
+    /// Imports Quindos text files.
+	/// </summary>
+    public class ImportDataFromQuindosTextFile: ImportDataBasic
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-        protected void SendPropertyChanged(String propertyName)
+
+        #region New variables and properities
+        /// <summary>
+        /// The constructor always assigns a product, and LoadProperties and SaveProperties call it
+        /// without a null check. Setting this to null makes them throw.
+        /// </summary>
+        QuindosProduct _currentProduct=null;
+        public int ColumnNameRow
         {
-            if (PropertyChanged != null)
-            {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-            }
-        }
-        ImportDataFromQuindosTextFile _QuindosTextFileImp;
-        public ImportDataFromQuindosTextFile QuindosTextFileImp
-        {
-            get { return _QuindosTextFileImp; }
+            get { return _columnNameRow; }
             set
             {
-                if (!ReferenceEquals(_QuindosTextFileImp, value))
+                if (_columnNameRow != value)
                 {
-                    _QuindosTextFileImp = value;
-                    SendPropertyChanged("QuindosTextFileImp");
+                    _columnNameRow = value;
+                    this.SendPropertyChanged("ColumnNameRow");
                 }
             }
         }
 
-        string _name;
-        public string Name
-        {
-            get { return _name; }
-            set
-            {
-                if (!string.Equals(_name, value))
-                {
-                    _name = value;
-                    SendPropertyChanged("Name");
-                }
-            }
-        }
+        /// <summary>
+        /// Zero-based index of the header line in LineObjects. Step 3 accepts only 0 to Count-1.
+        /// </summary>
+        int _columnNameRow = 16;
 
-        QuindosHeaderData _partNoMap;
-        public QuindosHeaderData PartNoMap
-        {
-            get { return _partNoMap; }
-        }
-
-        QuindosHeaderData _dateMap;
-        public QuindosHeaderData DateMap
+        public ObservableCollection<QuindosProduct> QuindosProducts
         {
             get
             {
-                return _dateMap;
+                return _QuindosProducts;
             }
         }
 
-        ObservableCollection<QuindosTraceMap> _traceMaps = new ObservableCollection<QuindosTraceMap>();
-        public ObservableCollection<QuindosTraceMap> TraceMaps
+        public QuindosProduct CurrentProduct
         {
-            get { return _traceMaps; }
-        }
-        IEnumerable<QuindosVariable> _variabls = new List<QuindosVariable>();
- 
-        public QuindosProduct()
-        {
-            // Default header positions for part number and date. LoadProperties replaces them when
-            // settings are loaded.
-            _partNoMap = new QuindosHeaderData() { Owner = this, Line = 13, Column = 5 };
-            _dateMap = new QuindosHeaderData() { Owner = this, Line = 10, Column = 5 };
-        }
-
-        public void LoadProperties(XElement ele)
-        {
-            Name = XMLFile.ReadAttributeValue(ele, "Name", Name);
-
-            this.PartNoMap.LoadProperties(XMLFile.RetrieveElement(ele, "PartNoMap"));
-            this.DateMap.LoadProperties(XMLFile.RetrieveElement(ele, "DateMap"));
- 
-            XElement tracesEle = XMLFile.FindElement(ele, "Traces");
-            if (tracesEle != null)
+            get { return _currentProduct; }
+            set
             {
-                // Existing trace maps are replaced only when the settings contain a Traces
-                // element; otherwise the current list is kept.
-                this.TraceMaps.Clear();
-                List<XElement> trEles = tracesEle.Elements("Trace").ToList();
-                for (int i = 0; i < trEles.Count(); i++)
+                // Notifies only when a different instance is assigned, so reassigning the same
+                // product raises nothing.
+                if (!object.ReferenceEquals(_currentProduct, value))
                 {
-                    QuindosTraceMap qt = new QuindosTraceMap();
-                    qt.Owner = this;
-                    qt.LoadProperties(trEles[i]);
-                    this.TraceMaps.Add(qt);
+                    _currentProduct = value;
+
+                    this.SendPropertyChanged("CurrentProduct");
+                    this.SendPropertyChanged("CurrentProductIsNull");
+
+                    // The first and last flags depend on which product is current, so they are
+                    // raised with it.
+                    this.SendPropertyChanged("CurrentProductIsTheFirst");
+                    this.SendPropertyChanged("CurrentProductIsTheLast");
                 }
             }
         }
-        public void LoadProperties(string xmlFile)
-        {
-            try
-            {
-                XDocument xd = XDocument.Load(xmlFile);
-                LoadProperties(xd.Root);
-            }
-            catch (Exception e)
-            {
-                ExceptionHandler.ThrowException(e);
-            }
-        }
-        public void SaveProperties(XElement ele)
-        {
-            XMLFile.WriteAttributeValue(ele, "Name", Name);
-            this.PartNoMap.SaveProperties(XMLFile.RetrieveElement(ele, "PartNoMap"));
-            this.DateMap.SaveProperties(XMLFile.RetrieveElement(ele, "DateMap"));
 
-            XElement tracesEle = XMLFile.RetrieveElement(ele, "Traces");
-            // XElement.RemoveAll drops all previous Trace children and attributes, so the saved
-            // list matches TraceMaps exactly.
-            tracesEle.RemoveAll();
-            for (int i = 0; i < TraceMaps.Count(); i++)
-            {
-                XElement trEle = new XElement("Trace");
-                TraceMaps[i].SaveProperties(trEle);
-                tracesEle.Add(trEle);
-            }
-        }
-        public void SaveProperties(string xmlFile)
-        {
-            try
-            {
-                // An existing settings file is loaded first so its other content is written back
-                // with it.
-                XDocument xd = System.IO.File.Exists(xmlFile) ? XDocument.Load(xmlFile) : new XDocument();
-                XElement ele = XMLFile.RetrieveElement(xd, "QuindosProduct");
-                SaveProperties(ele);
-                xd.Save(xmlFile);
-            }
-            catch (Exception e)
-            {
-                ExceptionHandler.ThrowException(e);
-            }
-        }
 
+        ObservableCollection<QuindosProduct> _QuindosProducts = new ObservableCollection<QuindosProduct>();
         /// <summary>
-        /// Runs the steps in order: part, transaction, traces, values. Each later step needs _part
-        /// and _transaction from the earlier ones. A step that fails reports its own error and
-        /// returns false, which stops the chain. The finally block still submits and unlocks even
-        /// on an early return.
+        /// If the product is not defined.
         /// </summary>
-        public void Import()
+        public bool CurrentProductIsNull
         {
-            try
-            {
-                if (!QuindosTextFileImp.DB.LockAllTables("Import Tool"))
-                    return;
-                // Cleared so each import looks the part up again instead of reusing the previous
-                // file's part.
-                _part = null;
-                _transaction = null;
-                if (!Import_Parts())
-                    return;
-                if (!Import_Transactions())
-                    return;
-                if (!Import_Traces())
-                    return;
-                if (!Import_Variable())
-                    return;
-            }
-            finally
-            {
-                try
-                {
-                    QuindosTextFileImp.DB.SubmitChanges();
-                }
-                finally
-                {
-                    QuindosTextFileImp.DB.UnlockAllTables();
-                }
-            }
+            get { return CurrentProduct == null; }
         }
-        bool Import_Parts()
-        {
-            if (_part != null)
-                return true;
-            ImpEventArgs impArgs = new ImpEventArgs() 
-            { Description = "Import Parts", Max = 1, Current = 0 };
-            QuindosTextFileImp.FireBeginImportingEvent(impArgs);
-            try
-            {
-                if (string.IsNullOrEmpty(PartNoMap.Value))
-                {
-                    throw new Exception("Part Name fail to be mapped.");
-                }
-                // The mapped part number is trimmed before matching, and deleted parts are never
-                // matched.
-                string partName = PartNoMap.Value.Trim();
-                this._part = QuindosTextFileImp.DB.Parts.Where(p => 
-                    p.Part_Deleted == false && 
-                    p.Part_Name == partName).FirstOrDefault();
-                if (_part == null)
-                {
-                    QuindosTextFileImp.Invoke(new Action(() =>
-                    {
-                        _part = new Part();
-                    }), new object[0]);
-                    _part.Part_Name = partName;
-                    _part.Description = null;
-                    QuindosTextFileImp.DB.Parts.InsertOnSubmit(_part);
-                }              
-                impArgs.Current += 1;
-                QuindosTextFileImp.FireImportingEvent(impArgs);
-                // Each step submits its own rows, so rows from earlier steps stay stored when a
-                // later step fails.
-                QuindosTextFileImp.DB.SubmitChanges();
-                QuindosTextFileImp.FireEndImportingEvent(impArgs, false);
-                return true;
-            }
-            catch (Exception e)
-            {
-                ExceptionHandler.ThrowException(e);
-                impArgs.State = ImpEventStates.Error;
-                QuindosTextFileImp.FireEndImportingEvent(impArgs, false);
-                return false;
-            }
-        }
-        bool Import_Transactions()
-        {
-            ImpEventArgs impArgs = new ImpEventArgs()
-               { Description = "Import Transactions", Current = 0 };
-            QuindosTextFileImp.FireBeginImportingEvent(impArgs);
-            try
-            {
-                // DateTime.Parse throws on a date header it cannot read; the catch below turns
-                // that into an error result.
-                DateTime transDate = DateTime.Parse(this.DateMap.Value);
-                Transaction inner = _part.Transactions.Where(p => p.Transaction_Date == transDate).FirstOrDefault();
-                if (inner != null)
-                {
-                    // A second import of the same part and date is refused. The step reports the
-                    // error and Import stops before traces or values are written.
-                    throw new Exception(string.Format("This Transaction({0}) exist.", transDate));
-                }
-                _transaction = new Transaction();
-                _transaction.Part = _part;
-                _transaction.Transaction_Date = transDate;
-                QuindosTextFileImp.DB.Transactions.InsertOnSubmit(_transaction);
-                QuindosTextFileImp.TransactionImported.Add(_transaction);
-                impArgs.Current += 1;
-                QuindosTextFileImp.FireImportingEvent(impArgs);
 
-                QuindosTextFileImp.DB.SubmitChanges();
-                QuindosTextFileImp.FireEndImportingEvent(impArgs, false);
-                return true;
-            }
-            catch (Exception e)
+        public bool CurrentProductIsTheFirst
+        {
+            get
             {
-                ExceptionHandler.ThrowException(e);
-                impArgs.State = ImpEventStates.Error;
-                QuindosTextFileImp.FireEndImportingEvent(impArgs, false);
-                return false;
+                // On an empty collection FirstOrDefault is null, and the null check keeps this
+                // false.
+                return (this.CurrentProduct != null && object.ReferenceEquals(this.CurrentProduct, this.QuindosProducts.FirstOrDefault()));
             }
         }
-        bool Import_Traces()
+
+        public bool CurrentProductIsTheLast
         {
-            ImpEventArgs impArgs = new ImpEventArgs() { Description = "Import Traces", Max = TraceMaps.Count(), Current = 0 };
-            QuindosTextFileImp.FireBeginImportingEvent(impArgs);
-            try
+            get
             {
-                foreach (QuindosTraceMap mt in TraceMaps)
-                {
-                    // Trace names and trace values belong to the part and are reused across
-                    // transactions by exact string match. Only the link row is per transaction.
-                    Part_Trace_Name pttn = _part.Part_Trace_Names.FirstOrDefault(p => p.Trace_Name == mt.TraceName);
-                    if (pttn == null)
-                    {
-                        pttn = new Part_Trace_Name();
-                        pttn.Part = this._part;
-                        pttn.Trace_Name = mt.TraceName;
-                        QuindosTextFileImp.DB.Part_Trace_Names.InsertOnSubmit(pttn);
-                    }
-                    Trace_Value tv = _part.Trace_Values.FirstOrDefault(p => p.Trace_Value1 == mt.Value);
-                    if (tv == null)
-                    {
-                        tv = new Trace_Value();
-                        tv.Part = this._part;
-                        tv.Trace_Value1 = mt.Value;
-                        QuindosTextFileImp.DB.Trace_Values.InsertOnSubmit(tv);
-                    }
-                    // A name/value pair already linked to this transaction is not added twice.
-                    Transaction_Trace_Data ttd = _transaction.Transaction_Trace_Datas.FirstOrDefault(p => p.Part_Trace_Name == pttn && p.Trace_Value == tv);
-                    if (ttd == null)
-                    {
-                        ttd = new Transaction_Trace_Data();
-                        ttd.Transaction = this._transaction;
-                        ttd.Part_Trace_Name = pttn;
-                        ttd.Trace_Value = tv;
-                        QuindosTextFileImp.DB.Transaction_Trace_Datas.InsertOnSubmit(ttd);
-                    }
-                    impArgs.Current += 1;
-                    QuindosTextFileImp.FireImportingEvent(impArgs);
-                }
-                QuindosTextFileImp.DB.SubmitChanges();
-                QuindosTextFileImp.FireEndImportingEvent(impArgs, false);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                ExceptionHandler.ThrowException(ex);
-                impArgs.State = ImpEventStates.Error;
-                QuindosTextFileImp.FireEndImportingEvent(impArgs, false);
-                return false;
+                return (this.CurrentProduct != null && object.ReferenceEquals(this.CurrentProduct,this.QuindosProducts.LastOrDefault()));
             }
         }
         /// <summary>
-        /// Walks the data lines after the column-name row. Feature name lines select or create the
-        /// Part_Dim_Feat and the target transaction, and the value lines under them become
-        /// variables, nominals and measured values.
+        /// Loads properties of this object from specific xml element.
         /// </summary>
-        bool Import_Variable()
+        /// <param name="ele"></param>
+        public override void LoadProperties(XElement ele)
         {
-            ImpEventArgs impArgs = new ImpEventArgs()
-              { Description = "Import Variables", Max = QuindosTextFileImp.LineObjects.Count, Current = 0 };
-            QuindosTextFileImp.FireBeginImportingEvent(impArgs);
-            try
-            {
-                IList<QuindosFeature> qfeatures = new List<QuindosFeature>();
+            base.LoadProperties(ele);
 
-                QuindosFeature currentFeature = null;
-                Transaction currentTransaction = this._transaction;
-                string featureName = "";
-                Part_Dim_Feat partDimFeat = null;
-                // Data starts on the line after the column-name row, so header lines are never
-                // read as features.
-                for (int i = QuindosTextFileImp.ColumnNameRow + 1; i < QuindosTextFileImp.LineObjects.Count; i++)
-                {
-                    // Lines whose first field does not start with a letter or digit are skipped
-                    // entirely.
-                    if (!IsFeatureVariableData(QuindosTextFileImp.LineObjects[i]))
-                        continue;
-                    // A line counts as a feature name line when it has a ':' after its first
-                    // character or none of its fields parse as a number.
-                    if (IsFeatureNameLine(QuindosTextFileImp.LineObjects[i]))
-                    {
-                        string lineText = QuindosTextFileImp.LineObjects[i].Text;
-                        if (lineText.IndexOf(":") > 0)
-                        {
-                            // With a colon, the feature name is the text after the last ':'. For
-                            // example, "CIRCLE : C1" gives "C1".
-                            featureName = lineText.Split(':').LastOrDefault().Trim();
-                        }
-                        else
-                        {
-                            string[] parts = lineText.Split(' ');
-                            IList<string> value = parts.Where(p => !string.IsNullOrEmpty(p)).ToList();
-                            // Without a colon, the first non-empty space-separated token is the
-                            // name.
-                            featureName = value[0];
-                        }
-                        currentFeature = qfeatures.Where(p =>
-                            p.FutureName == featureName).FirstOrDefault();
-                        if (currentFeature == null)
-                        {
-                            QuindosFeature tmp = new QuindosFeature();
-                            tmp.FutureName = featureName;
-                            // First occurrence of a feature: values go to the main transaction
-                            // created by Import_Transactions.
-                            tmp.TransactionCount = 1;
-                            qfeatures.Add(tmp);
-                            currentFeature = tmp;
-                            currentTransaction = _transaction;
-                        }
-                        else
-                        {
-                            qfeatures.Where(p => p.FutureName == featureName).FirstOrDefault().TransactionCount += 1;
-                            DateTime dt = DateTime.Parse(this.DateMap.Value);
-                            // A repeated feature name marks a repeat measurement, and each repeat
-                            // is stored under its own transaction dated base date plus (occurrence
-                            // − 1) seconds. For example, the third block named C1 goes to the base
-                            // date + 2 s. An existing transaction at that time is reused, not
-                            // duplicated.
-                            Transaction t = this._part.Transactions.Where(p => p.Transaction_Date == dt.AddSeconds(currentFeature.TransactionCount - 1)).FirstOrDefault();
-                            if (t == null)
-                            {
-                                Transaction tmp = new Transaction();
-                                tmp.Part = this._part;
-                                tmp.Transaction_Date = dt.AddSeconds(currentFeature.TransactionCount - 1);
-                                QuindosTextFileImp.DB.Transactions.InsertOnSubmit(tmp);
-                                QuindosTextFileImp.TransactionImported.Add(tmp);
-                                QuindosTextFileImp.DB.SubmitChanges();
-                                currentTransaction = tmp;
-                            }
-                            else
-                                currentTransaction = t;
-                        }
-                        if (string.IsNullOrEmpty(currentFeature.FutureName) ||
-                            string.IsNullOrEmpty(currentFeature.DimensionName))
-                        {
-                            if (string.IsNullOrEmpty(featureName))
-                                partDimFeat = _part.Part_Dim_Feats.Where(p =>
-                                    p.Dimension_Name == currentFeature.DimensionName).FirstOrDefault();
-                            else
-                                partDimFeat = _part.Part_Dim_Feats.Where(p =>
-                                    p.Feature_Name == currentFeature.FutureName).FirstOrDefault();
-                        }
-                        else
-                            partDimFeat = _part.Part_Dim_Feats.Where(p =>
-                                p.Feature_Name == currentFeature.FutureName &&
-                                p.Dimension_Name == currentFeature.DimensionName).FirstOrDefault();
+            this.ColumnNameRow = XMLFile.ReadAttributeValueAsInt(ele, "ColumnNameRow", "Value", this.ColumnNameRow);
 
-                        if (partDimFeat == null)
-                        {
-                            partDimFeat = new Part_Dim_Feat();
-                            partDimFeat.Part = this._part;
-                            partDimFeat.Feature_Name = currentFeature.FutureName;
-                            partDimFeat.Dimension_Name = currentFeature.FutureName;
-                            QuindosTextFileImp.DB.Part_Dim_Feats.InsertOnSubmit(partDimFeat);
-                        }
-                    }
-                    else
-                    {
-                        bool hasNominal = false;
-                        QuindosVariable qv = new QuindosVariable();
-                        // A value line before any feature name line leaves currentFeature null.
-                        // The resulting exception ends the step as an error.
-                        qv.FeatureName = currentFeature.FutureName;
-                        qv.DimensionName = currentFeature.FutureName;
-                        // Column layout of a value line: 0 axis name, 1 actual, 2 nominal, 3 upper
-                        // tolerance, 4 lower tolerance.
-                        qv.Axis = QuindosTextFileImp.LineObjects[i].Datas[0].ToString();
-                        double tmp = 0;
-                        if (QuindosTextFileImp.LineObjects[i].Datas.Count() > 1 &&
-                            double.TryParse(QuindosTextFileImp.LineObjects[i].Datas[1].ToString(), out tmp))
-                        {
-                            qv.Actual = tmp;
-                        }
-                        else
-                        {
-                            // double.MinValue marks a column that is absent or not numeric. The
-                            // same marker is used for Nominal, Upper and Lower.
-                            qv.Actual = double.MinValue;
-                        }
-                        if (QuindosTextFileImp.LineObjects[i].Datas.Count() > 2 &&
-                            double.TryParse(QuindosTextFileImp.LineObjects[i].Datas[2].ToString(), out tmp))
-                        {
-                            qv.Nominal = tmp;
-                            hasNominal = true;
-                        }
-                        else
-                        {
-                            qv.Nominal = double.MinValue;
-                        }
-                        if (QuindosTextFileImp.LineObjects[i].Datas.Count() > 3 &&
-                            double.TryParse(QuindosTextFileImp.LineObjects[i].Datas[3].ToString(), out tmp))
-                        {
-                            qv.Upper = tmp;
-                        }
-                        else
-                        {
-                            qv.Upper = double.MinValue;
-                        }
-                        if (QuindosTextFileImp.LineObjects[i].Datas.Count() > 4 &&
-                            double.TryParse(QuindosTextFileImp.LineObjects[i].Datas[4].ToString(), out tmp))
-                        {
-                            qv.Lower = tmp;
-                        }
-                        else
-                        {
-                            qv.Lower = double.MinValue;
-                        }
-                        Variable v = partDimFeat.Variables.Where(p => p.Variable_Name == qv.Axis).FirstOrDefault();
-                        if (v == null)
-                        {
-                            v = new Variable();
-                            v.Part_Dim_Feat = partDimFeat;
-                            v.Variable_Name = qv.Axis;
-                            v.Description = null;
-                            QuindosTextFileImp.DB.Variables.InsertOnSubmit(v);
-                        }
-                        // Only the nominal with a null Name is considered. It is created only when
-                        // this line carries a nominal, and an existing one is never updated from
-                        // the file.
-                        Variable_Nominal vn = v.Variable_Nominals.Where(p => p.Name == null).FirstOrDefault();
-                        if (vn == null)
-                        {
-                            if (hasNominal)
-                            {
-                                vn = new Variable_Nominal();
-                                vn.Variable = v;
-                                vn.Nominal = qv.Nominal;
-                                vn.Upper_Tolerance = qv.Upper;
-                                vn.Lower_Tolerance = qv.Lower;
-                                // A positive lower tolerance is stored negated, e.g. 0.05 becomes
-                                // -0.05, so that both tolerances are offsets from the nominal.
-                                if (vn.Lower_Tolerance > 0 &&
-                                    vn.Lower_Tolerance.HasValue == true)
-                                    vn.Lower_Tolerance = vn.Lower_Tolerance * -1;
-                                QuindosTextFileImp.DB.Variable_Nominals.InsertOnSubmit(vn);
-                            }   
-                        }
-                        // If this transaction already holds a value for the variable, the first
-                        // one is kept and later lines for the same axis are ignored.
-                        Transaction_Data td = currentTransaction.Transaction_Datas.Where(p => p.Variable == v).FirstOrDefault();
-                        if (td == null)
-                        {
-                            td = new Transaction_Data();
-                            td.Transaction = currentTransaction;
-                            td.Variable = v;
-                            td.Data_Value = qv.Actual;
-                            QuindosTextFileImp.DB.Transaction_Datas.InsertOnSubmit(td);
-                        }
-                        impArgs.Current += 1;
-                    }
-                }
-                QuindosTextFileImp.DB.SubmitChanges();
-                QuindosTextFileImp.FireEndImportingEvent(impArgs, true);
-                return true;
-            }
-            catch (Exception e)
-            {
-                ExceptionHandler.ThrowException(e);
-                impArgs.State = ImpEventStates.Error;
-                QuindosTextFileImp.FireEndImportingEvent(impArgs, true);
-                return false;
-            }
-        }
-
-        private bool IsFeatureVariableData(LineObject lo)
-        {
-            // Lines with no fields are never feature data.
-            if (lo.Datas.Count() <= 0)
-                return false;
-            Regex r = new Regex(@"^[a-zA-z0-9]+$");
-            return r.IsMatch(lo.Datas[0][0].ToString());
-        }
-        private bool IsFeatureNameLine(LineObject lo)
-        {
-            if (lo.Datas.Count() <= 0)
-                return false;
-            if (lo.Text.IndexOf(":") > 0 ||
-                DoubleCountOfLine(lo) == 0)
-                return true;
-            return false;
+            // Product settings are read from the same element as the importer's own settings.
+            this.CurrentProduct.LoadProperties(ele);
         }
         /// <summary>
-        /// Counts the fields that parse as a double under the current culture.
+        /// Saves properties of this object to specific xml element
         /// </summary>
-        private int DoubleCountOfLine(LineObject lo)
+        /// <param name="ele"></param>
+        public override void SaveProperties(XElement ele)
         {
-            double tmp = 0;
-            int j = 0;
-            foreach (string data in lo.Datas.Datas)
-            {
-                if (double.TryParse(data, out tmp))
-                    j = j + 1;
-            }
-            return j;
+            base.SaveProperties(ele);
+
+
+            //ColumnNameRow
+            XMLFile.WriteAttributeValue(XMLFile.RetrieveElement(ele, "ColumnNameRow"), "Value", this.ColumnNameRow);
+
+            this.CurrentProduct.SaveProperties(ele);
         }
-        Part _part;
-        Transaction _transaction;
-    }
-    public class LineObjectQuindosTextFile : LineObject
-    {
-        public LineObjectQuindosTextFile(ImportDataBasic owner, string text)
-            : base(owner, text) { }
-        public ImportDataFromQuindosTextFile QuindosTextFileImp
+        #endregion
+
+        #region Event Handlers
+        private void QuindosProducts_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            get { return Owner as ImportDataFromQuindosTextFile; }
+            this.SendPropertyChanged("CurrentProductIsTheFirst");
+            this.SendPropertyChanged("CurrentProductIsTheLast");
         }
-        public override LineObjectData SplitText(string text)
+        #endregion
+
+        #region Overrided Methods
+        /// <summary>
+        /// Whether is kind of file to be imported.
+        /// </summary>
+        /// <param name="szFile"></param>
+        /// <returns></returns>
+        public override bool IsThisKindofFile(string szFile)
         {
-            // Lines before the column-name row are header lines and are split on '|', ':' and '+'.
-            // For example, with ColumnNameRow 15 this applies while fewer than 14 lines have been
-            // read. All later lines use the base split.
-            if (QuindosTextFileImp.LineObjects.Count() < QuindosTextFileImp.ColumnNameRow - 1)
+            // The compare ignores case, so ".TXT" passes. Only the extension is looked at, not the
+            // content.
+            if (string.Compare(Path.GetExtension(szFile), ".txt", true) != 0)
+                return false;
+
+            return true;
+        }
+        /// <summary>
+        /// Validates setting.
+        /// </summary>
+        /// <param name="dlg"></param>
+        /// <returns></returns>
+        public override ValidateDataResults ValidateData(ImportDataDlg dlg)
+        {
+            ValidateDataResults ret = base.ValidateData(dlg);
+
+            if (ret != ValidateDataResults.OK)
+                return ret;
+
+
+            // Step 3 needs a header row inside the loaded lines. Step 4 needs a product mapping.
+            if (dlg.CurrentStep == 3)
             {
-                List<string> parts = LineObject.SplitTextByChar(text, new char[]   { '|', ':', '+' }, true);
-                if (IsDateLine(parts))
+                if (this.ColumnNameRow < 0 ||
+                    this.ColumnNameRow >= this.LineObjects.Count())
                 {
-                    string lastData = parts[parts.Count - 1];
-                    if (IsNumber(lastData))
-                    {
-                        // Header lines are also split on ':', so a time in the TEST DATE line
-                        // arrives in pieces. A trailing all-digit piece is glued back onto the one
-                        // before it. For example, ["TEST DATE", "12", "30"] becomes ["TEST DATE",
-                        // "12:30"].
-                        parts[parts.Count - 2] += ":" + parts[parts.Count - 1];
-                        parts.RemoveAt(parts.Count - 1);
-                    }
+                    ExceptionHandler.ThrowException(string.Format("ColumnName Rows has not been specified."), true);
+                    ret = ValidateDataResults.Fail;
                 }
-                return new LineObjectData() { Datas = parts };
             }
-            else
-                return base.SplitText(text);
-        }
-        public bool IsDateLine(IList<string> list)
-        {
-            foreach (string part in list)
+            else if (dlg.CurrentStep == 4)
             {
-                if (part.Contains("TEST DATE"))
-                    return true;
+                if (this.CurrentProduct == null)
+                {
+                    ExceptionHandler.ThrowException("There is not defined product map to this file.", true);
+                    ret = ValidateDataResults.Fail;
+                }
             }
-            return false;
+            return ret;
         }
-        public bool IsNumber(string target)
+        /// <summary>
+        /// Initializes data.
+        /// </summary>
+        /// <param name="dlg"></param>
+        /// <returns></returns>
+        public override bool InitializeData(ImportDataDlg dlg)
         {
-            string numberRegex = @"^\d+$";
-            Regex r = new Regex(numberRegex);
-            return r.IsMatch(target);
+            bool ret = base.InitializeData(dlg);
+
+            if (ret == false)
+                return false;
+
+
+            if (dlg.CurrentStep == 3)
+            {
+
+                // The list is detached first so no rows are bound while its columns are rebuilt.
+                // The lines are attached again at the end.
+                dlg.lstvQuindosFileDetails.ItemsSource = null;
+
+                dlg.grdviewQuindosFileDetails.Columns.Clear();
+
+                //Line No.
+                GridViewColumn column = new GridViewColumn();
+                // The first column has no header and shows the line number.
+                column.Header = "";
+                Binding bind = new Binding("Row");
+                column.DisplayMemberBinding = bind;
+                dlg.grdviewQuindosFileDetails.Columns.Add(column);
+
+                for (int c = 0; c < this.MaxColumns; c++)
+                {
+                    column = new GridViewColumn();
+                    column.Header = DPApplication.ConvertIntToColumnName(c);
+                    // Column c shows cell c of each line, so a line with fewer cells leaves the
+                    // right-hand columns blank.
+                    bind = new Binding(String.Format("Datas[{0}]", c));
+                    column.DisplayMemberBinding = bind;
+
+                    dlg.grdviewQuindosFileDetails.Columns.Add(column);
+                }
+
+                dlg.lstvQuindosFileDetails.ItemsSource = this.LineObjects;
+            }
+
+            return true;
+        }
+        /// <summary>
+        /// Creates the instance of LineObject.
+        /// </summary>
+        /// <param name="lineText"></param>
+        /// <returns></returns>
+        protected override LineObject CreateLineObject(string lineText)
+        {
+            if (lineText == null)
+                return null;
+
+            LineObjectQuindosTextFile line = new LineObjectQuindosTextFile(this, lineText);
+
+            // Only lines after the header row are trimmed. With ColumnNameRow 16, the header is
+            // created when 16 lines exist and keeps its width. The next line, created at 17, is
+            // the first trimmed.
+            if (this.LineObjects.Count() > this.ColumnNameRow)
+            {
+                // Walks from the end and stops at the first non-empty cell, so empty cells between
+                // values stay. An all-empty line ends up with no cells.
+                for (int i = line.Datas.Count() - 1; i >= 0; i--)
+                {
+                    if (string.IsNullOrEmpty(line.Datas[i]) == false)
+                        break;
+
+                    line.Datas.Datas.RemoveAt(i);
+                }
+            }
+
+            return line;
+        }
+        /// <summary>
+        /// Ends loads from.
+        /// </summary>
+        public override void EndLoadFrom()
+        {
+            base.EndLoadFrom();
+        }
+        /// <summary>
+        /// Imports  datas.
+        /// </summary>
+        public override void Import()
+        {
+            // The base import runs even when no product is mapped.
+            base.Import();
+
+            if (this.CurrentProduct == null)
+            {
+                ExceptionHandler.ThrowException("There is not defined product map to this file.", true);
+
+                ImpEventArgs ev = new ImpEventArgs();
+                ev.Description = "Import Quindos file...";
+                ev.Max = 1;
+                ev.Current = 0;
+                ev.State = ImpEventStates.Error;
+
+                // Fires the end event with Error state and 0 of 1 done, so listeners still see the
+                // import finish.
+                this.FireEndImportingEvent(ev, true);
+
+                return;
+            }
+
+            this.CurrentProduct.Import();
+
+            DB.AddLog(String.Format("Import Data : {0}", this.Title));
+        }
+        #endregion
+
+        public ImportDataFromQuindosTextFile(): base(3)
+        {
+            this.WordSplitMode = WordSplitModes.FixedCount;
+
+            // Seven fixed-width fields of 20, 11, 11, 9, 9, 10 and 10 characters, 80 in all. The
+            // first field is characters 0-19, the second 20-30.
+            this.ColumnFixedCounts = new int[] { 20, 11, 11, 9, 9, 10, 10 };
+
+            this.KeyName = "QuindosTxtFile";
+            //Quindos File
+            this.Title = "Quindos " + DPApplication.GetAppResource("strTextfile") as string;
+            this.FileFilter = "Quindos Text File(*.txt)|*.txt";
+
+            // The product keeps a back-reference to this importer.
+            this.CurrentProduct = new QuindosProduct() { QuindosTextFileImp = this };
+            
         }
     }
+	#endregion
 }
