@@ -1427,7 +1427,7 @@ namespace DBHandler
         {
             try
             {
-                //–	Step b.1: Filter the unfinished samples 
+                //–	Filter the unfinished samples 
                 //1)	Find the latest session id: “latestSessionID” 
                 //2)	Pick out all the samples whose sessionID == latestSessionID - 1 
                 //3)	Check that all the samples are 
@@ -1459,7 +1459,7 @@ namespace DBHandler
                     break;
                 }
 
-                //–	Step b.2: Arrange finished samples in ascending order
+                //–	Arrange finished samples in ascending order
                 //      1.	Select the samples that SessionID == “latestSessionID”
                 //      2.	Rearrange the samples order by transaction_date in ascending order
                 return lot.Transactions.Where(p => p.SessionID == latestSessionID).OrderBy(p => p.Transaction_Date).ToList();

@@ -41,7 +41,7 @@ namespace DBHandler
             KeyName = "EXCEL";
             string genericexcelformat = DPApplication.GetAppResource("strGenericExcelFormat");
             Title = genericexcelformat;
-            FileFilter = "Excel Files(*.xlsm)|*.xlsm"; //Bug 15272-According to CCAT,64bit version of Excel has been removed and so it has been removed from Open-->Import-->Excel Data
+            FileFilter = "Excel Files(*.xlsm)|*.xlsm"; //The 64bit version of Excel has been removed from Open-->Import-->Excel Data
             // Default mappings: part name from C4, date from H4, and time from the current clock.
             _partNameMap = new ExcelCellMixData(this) { Original = "=C4"};
             _dateMap = new ExcelCellMixData(this) { Original = "=H4" };
@@ -224,7 +224,7 @@ namespace DBHandler
 
                         prevObj = line;
                     }
-                    //Bug 16526-Export Report via Excel crash at "Worksheet worksheet = (Worksheet)objWorkSheets.get_Item(sheetid)".
+                    //Export Report via Excel crashed at "Worksheet worksheet = (Worksheet)objWorkSheets.get_Item(sheetid)".
                     //By assign the documents to null,the num of Process instances of \"Microsoft Office Excel exe\" in Windows Task Manager decreas to 0 after the report document has been export.
                     cols = null;
                     ros = null;
@@ -235,7 +235,6 @@ namespace DBHandler
                 }
                 // Closes without saving (the argument 0), so the source workbook is never changed.
                 oWorkBook.GetType().InvokeMember("Close", BindingFlags.InvokeMethod, null, oWorkBook, new object[] { 0 });
-                //Bug 16526
                 worksheets = null;
                 oWorkBook = null;
                 oWorkBooks = null;
@@ -253,7 +252,6 @@ namespace DBHandler
                 // Excel is quit whether or not loading succeeded so no hidden Excel process stays
                 // behind; the forced collection helps release the COM references dropped above.
                 excelApp.GetType().InvokeMember("Quit", BindingFlags.InvokeMethod, null, excelApp, null);
-                //Bug 16526
                 excelApp = null;
                 //The following line of code is added to release GC.
                 System.GC.Collect();
@@ -613,7 +611,7 @@ namespace DBHandler
                 // The lower tolerance is stored as a negative offset from nominal, so a positive
                 // entry is flipped. Example: 0.05 becomes -0.05, while -0.05 is kept.
                 if ( vn.Lower_Tolerance > 0)
-                    vn.Lower_Tolerance = vn.Lower_Tolerance * -1;    //Bug 1683: blind import dimension, its off nominal distance is wrong!
+                    vn.Lower_Tolerance = vn.Lower_Tolerance * -1;
  
                 for (int i = 0; i < _transactionList.Count(); i++)
                 {

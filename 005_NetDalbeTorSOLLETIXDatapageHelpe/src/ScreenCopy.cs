@@ -26,8 +26,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             IntPtr dc1 = g.GetHdc();//DC全屏截图
             IntPtr desktopWnd = DllImport.GetDesktopWindow();
             IntPtr dc2 = DllImport.GetWindowDC(desktopWnd);
-            // Raster op 13369376 is SRCCOPY, a plain pixel copy.
-            DllImport.BitBlt(dc1, 0, 0, Width, Height, dc2, 0, 0, 13369376);
+            DllImport.BitBlt(dc1, 0, 0, Width, Height, dc2, 0, 0, (int)CopyPixelOperation.SourceCopy);
             g.ReleaseHdc(dc1);
             DllImport.ReleaseDC(desktopWnd, dc2);
             g.Dispose();

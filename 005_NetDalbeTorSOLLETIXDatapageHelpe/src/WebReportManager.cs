@@ -144,7 +144,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
 
                 BasicHttpBinding httpBinding = new BasicHttpBinding();
                 httpBinding.TransferMode = TransferMode.Buffered;
-                httpBinding.MaxReceivedMessageSize = 2147483647;
+                httpBinding.MaxReceivedMessageSize = int.MaxValue;
                 httpBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
 		
                 _serviceHost.AddServiceEndpoint(t, httpBinding, "HaspService");
