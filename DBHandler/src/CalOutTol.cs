@@ -64,16 +64,16 @@ namespace DBHandler
 
             double tolRatio = (devValue - toleranceMin) / (toleranceMax - toleranceMin);
             double tolRatio_NumTolZone = tolRatio * numTolZone;
-            bool isZero = false;
+            bool isUpperHalf = false;
             // Marks deviations in the upper half of the band. There, a ratio lying within 1e-3 of
             // a zone boundary stays in the lower zone. Example: min -0.1, max 0.1, 4 zones, dev
             // 0.05 gives ratio 0.75, 0.75 * 4 = 3, and the result is 3 rather than 4.
             if (devValue * 2 > toleranceMax + toleranceMin)
             {
-                isZero = true;
+                isUpperHalf = true;
             }
             double vv = Math.Abs(Math.Floor(tolRatio_NumTolZone) - tolRatio_NumTolZone);
-            if (isZero)
+            if (isUpperHalf)
             {
                 if (vv > Math.Pow(10, -3))
                 {

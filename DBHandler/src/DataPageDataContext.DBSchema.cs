@@ -758,7 +758,7 @@ namespace DBHandler
         const string ATTR_TEXT_TYPE = "TextType";
         const string ATTR_TRANSACTIONSELECT_MODE = "TransactionSelectionMode";
         const string ATTR_NUMBER_OF_TRANSACTION_SELECT_LAST = "NumberOfTransactionSelectLast";
-        const string ATTR_NUMBER_KEEP_USER_MODIFICATION = "KeepUserModification";
+        const string ATTR_KEEP_USER_MODIFICATION = "KeepUserModification";
         const string ATTR_QUERY_NAME = "QueryName";
         const string ATTR_VARIABLE_SET = "VariableSet";
         const string ATTR_FEATURE_NAME = "FeatureName";
@@ -888,7 +888,7 @@ namespace DBHandler
             // Written only when a count is set; a null count leaves the attribute out.
             if (NumberOfTransactionSelectLast.HasValue)
                 serializerNode.SaveData_Int(ATTR_NUMBER_OF_TRANSACTION_SELECT_LAST, NumberOfTransactionSelectLast ?? 0);
-            serializerNode.SaveData_Boolean(ATTR_NUMBER_KEEP_USER_MODIFICATION, KeepUserModification);
+            serializerNode.SaveData_Boolean(ATTR_KEEP_USER_MODIFICATION, KeepUserModification);
             // The query and variable set are written by name, not SID, so the document does not
             // depend on database keys. Load looks them up by name again.
             if (Query != null)
@@ -1020,7 +1020,7 @@ namespace DBHandler
                 int count;
                 NumberOfTransactionSelectLast = int.TryParse(serializerNode.LoadData_String(ATTR_NUMBER_OF_TRANSACTION_SELECT_LAST, ""), out count) ? count : (int?)null;
             }
-            KeepUserModification = serializerNode.LoadData_Boolean(ATTR_NUMBER_KEEP_USER_MODIFICATION, false);
+            KeepUserModification = serializerNode.LoadData_Boolean(ATTR_KEEP_USER_MODIFICATION, false);
             {
                 var QueryName = serializerNode.LoadData_String(ATTR_QUERY_NAME, "");
                 var VariableSetName = serializerNode.LoadData_String(ATTR_VARIABLE_SET, "");

@@ -1845,13 +1845,13 @@ namespace DBHandler
         //commandIndexRelated
         private int GetRelatedCommentCount(Transaction ts,int commandIndexRelated)
         {
-            var fMaxValue = ts.Transaction_Trace_Datas
+            var maxCommandIndex = ts.Transaction_Trace_Datas
                     .Where(p => p.Part_Trace_Name != null && p.Part_Trace_Name.CommandIndex < commandIndexRelated && p.Part_Trace_Name.CommandIndex != null)
                     .Select(p => p.Part_Trace_Name.CommandIndex)
                     .OrderBy(p => p).LastOrDefault();
-            if (fMaxValue == null)
+            if (maxCommandIndex == null)
                 return 0;
-            int traceIndex = (int)fMaxValue;
+            int traceIndex = (int)maxCommandIndex;
             int iRet = 1;
             --traceIndex;
             while (ts.Transaction_Trace_Datas
@@ -1880,12 +1880,12 @@ namespace DBHandler
         
         private string GetRelatedComment(Transaction ts,int commandIndexRelated, int index)
         {
-            var fMaxValue = ts.Transaction_Trace_Datas
+            var maxCommandIndex = ts.Transaction_Trace_Datas
                     .Where(p => p.Part_Trace_Name!=null && p.Part_Trace_Name.CommandIndex < commandIndexRelated && p.Part_Trace_Name.CommandIndex != null)
                     .Select(p => p.Part_Trace_Name.CommandIndex)
                     .OrderBy(p => p).LastOrDefault();
-            if (fMaxValue == null) return null;
-            int traceIndex = (int)fMaxValue;
+            if (maxCommandIndex == null) return null;
+            int traceIndex = (int)maxCommandIndex;
             var trace = ts.Transaction_Trace_Datas
              .Where(p => p.Part_Trace_Name != null && p.Part_Trace_Name.CommandIndex == (traceIndex - index + 1) && p.Part_Trace_Name.CommandIndex != null)
              .FirstOrDefault();

@@ -72,7 +72,7 @@ namespace DBHandler {
             for(int i = 1; i <= maxRows; i++) {
                 CFColumnFileLineObjectData lineData = new CFColumnFileLineObjectData();
                 lineData.Datas = new List<string>();
-                bool isProtocol = false;
+                bool rowHasValue = false;
                 for(int j = 1; j <= maxCols; j++) {
                     // Indices are relative to UsedRange, not the sheet, so if the used range
                     // starts below row 1 or right of column A, row 1 here is its first row.
@@ -84,7 +84,7 @@ namespace DBHandler {
                         // A single non-empty cell is enough to keep the row, and blank cells stay
                         // as "" so every kept row has maxCols entries, e.g. 5 columns with only
                         // column 3 filled gives ["","","x","",""].
-                        isProtocol = true;
+                        rowHasValue = true;
                         lineData.Datas.Add(v.ToString());
                         // The highest filled column number across all kept rows, not the count of
                         // filled cells, so a row filled only in column 7 sets it to 7.
@@ -93,7 +93,7 @@ namespace DBHandler {
                     v = null;
                     c = null;
                 }
-                if(isProtocol) {
+                if(rowHasValue) {
                     LineObject obj = new LineObjectColumnFile(Owner, lineData);
                     // Prev and Next link only kept rows, so empty rows never appear in the chain.
                     obj.Prev = prev;

@@ -1188,7 +1188,7 @@ namespace DBHandler
         }
         #endregion
 
-        #region CTO Events
+        #region DMO Events
         private void lstDMOFeats_SelectAll(object sender, RoutedEventArgs eventArgs)
         {
             try

@@ -303,12 +303,12 @@ namespace DBHandler
                 // points start at row 1 and feature i is named prefix plus i.
                 for (int i = 1; i < xesRows.Count; i++)
                 {
-                    XElement worKrow = xesRows[i];
+                    XElement pointRow = xesRows[i];
                     string featureName = string.Format("{0}{1}", this._prefixFeatureName, i);
                     Point3D xyz = new Point3D();
-                    xyz.X = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 1)), CultureInfo.InvariantCulture);
-                    xyz.Y = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 2)), CultureInfo.InvariantCulture);
-                    xyz.Z = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(worKrow, new string[] { "th", "td" }, 3)), CultureInfo.InvariantCulture);
+                    xyz.X = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(pointRow, new string[] { "th", "td" }, 1)), CultureInfo.InvariantCulture);
+                    xyz.Y = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(pointRow, new string[] { "th", "td" }, 2)), CultureInfo.InvariantCulture);
+                    xyz.Z = Double.Parse(XMLFile.GetElementValue(XMLFile.FindElement(pointRow, new string[] { "th", "td" }, 3)), CultureInfo.InvariantCulture);
 
                     Part_Feature part_Feature = this._part.Part_Features.FirstOrDefault(p => p.Feature_Name == featureName);
                     if (part_Feature == null)

@@ -43,8 +43,8 @@ namespace DBHandler
         /// </summary>
         public override bool IsThisKindofFile(string szFile)
         {
-            string szDir = System.IO.Path.GetExtension(szFile);
-            if (string.Compare(szDir, ".dmp", true) != 0)
+            string extension = System.IO.Path.GetExtension(szFile);
+            if (string.Compare(extension, ".dmp", true) != 0)
             {
                 return false;
             }
@@ -59,10 +59,10 @@ namespace DBHandler
         /// </summary>
         public override ValidateDataResults ValidateData(ImportDataDlg dlg)
         {
-            ValidateDataResults bRslt = base.ValidateData(dlg);
-            if (bRslt != ValidateDataResults.OK)
+            ValidateDataResults result = base.ValidateData(dlg);
+            if (result != ValidateDataResults.OK)
             {
-                return bRslt;
+                return result;
             }
 
             if (dlg.CurrentStep == 3)

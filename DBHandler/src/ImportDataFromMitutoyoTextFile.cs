@@ -177,9 +177,9 @@ namespace DBHandler
                     {
                         // The owner is set before loading so the product can reach this importer
                         // while it reads.
-                        MitutoyoProduct sbkProduct = new MitutoyoProduct() { MitutoyoTextFileImp = this };
-                        sbkProduct.LoadProperties(ss1[i]);
-                        MitutoyoProducts.Add(sbkProduct);
+                        MitutoyoProduct product = new MitutoyoProduct() { MitutoyoTextFileImp = this };
+                        product.LoadProperties(ss1[i]);
+                        MitutoyoProducts.Add(product);
                     }
                 }
             }
@@ -191,15 +191,15 @@ namespace DBHandler
             XMLFile.WriteAttributeValue(XMLFile.RetrieveElement(ele, "HeaderLineCount"), "Value", this.HeaderLineCount);
             XMLFile.WriteAttributeValue(XMLFile.RetrieveElement(ele, "KeyWordNo"), "Value", this.KeyWordNo);
           
-            var eleColumns = XMLFile.RetrieveElement(ele, "MitutoyoProducts");
+            var eleProducts = XMLFile.RetrieveElement(ele, "MitutoyoProducts");
             // Removes old children and attributes so products deleted since the last save are not
             // kept.
-            eleColumns.RemoveAll();
-            foreach (var sbkProduct in MitutoyoProducts)
+            eleProducts.RemoveAll();
+            foreach (var product in MitutoyoProducts)
             {
                 var ele2 = new XElement("MitutoyoProduct");
-                sbkProduct.SaveProperties(ele2);
-                eleColumns.Add(ele2);
+                product.SaveProperties(ele2);
+                eleProducts.Add(ele2);
             }
         }
 

@@ -38,16 +38,16 @@ namespace DBHandler
 
         private void InitItemSource()
         {
-            List<Cause> lstcunSelect = DB.Causes.ToList();
-            if (lstcunSelect == null) { 
-                lstcunSelect = new List<Cause>();
+            List<Cause> causes = DB.Causes.ToList();
+            if (causes == null) { 
+                causes = new List<Cause>();
             }
             // The "Other" entry is a fresh Cause, not loaded from the database, and is added last
             // so it appears at the end of the list.
             Cause cauOther = new Cause();
             cauOther.Text = _strOther;
-            lstcunSelect.Add(cauOther);
-            cbSelectCause.ItemsSource = lstcunSelect;
+            causes.Add(cauOther);
+            cbSelectCause.ItemsSource = causes;
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)

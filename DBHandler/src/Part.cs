@@ -173,10 +173,10 @@ namespace DBHandler
             var dc = DataPageDataContext.Current;
             try
             {
-                var db = from p in dc.Parts
+                var partsWithAlias = from p in dc.Parts
                          where !p.Part_Deleted && p.Part_Ext != null && p.Part_Ext.Alias == alias
                          select p;
-                if (db.Count() > 0)
+                if (partsWithAlias.Count() > 0)
                 {
                     string strError = string.Format(
                         DPApplication.GetAppResource("strAliasErr1"),

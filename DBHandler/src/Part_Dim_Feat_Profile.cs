@@ -534,10 +534,10 @@ namespace DBHandler
 				string.Equals("Z", axisName, StringComparison.CurrentCultureIgnoreCase))
 			{
 				// Both points are read here, so both must be attached for X, Y or Z.
-				double ncmPoint = GetPointData(axisName, false);
-				double ncsPoint = GetPointData(axisName, true);
+				double measuredValue = GetPointData(axisName, false);
+				double nominalValue = GetPointData(axisName, true);
 
-				return ncmPoint - ncsPoint;
+				return measuredValue - nominalValue;
 			}
 			else
 			{

@@ -111,7 +111,7 @@ namespace DBHandler
     /// </summary>
     public class QuindosFeature
     {
-        public string FutureName { get; set; }
+        public string FeatureName { get; set; }
         public string DimensionName { get; set; }
         public int TransactionCount { get; set; }
     }

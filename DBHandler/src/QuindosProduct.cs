@@ -369,11 +369,11 @@ namespace DBHandler
                             featureName = value[0];
                         }
                         currentFeature = qfeatures.Where(p =>
-                            p.FutureName == featureName).FirstOrDefault();
+                            p.FeatureName == featureName).FirstOrDefault();
                         if (currentFeature == null)
                         {
                             QuindosFeature tmp = new QuindosFeature();
-                            tmp.FutureName = featureName;
+                            tmp.FeatureName = featureName;
                             // First occurrence of a feature: values go to the main transaction
                             // created by Import_Transactions.
                             tmp.TransactionCount = 1;
@@ -383,7 +383,7 @@ namespace DBHandler
                         }
                         else
                         {
-                            qfeatures.Where(p => p.FutureName == featureName).FirstOrDefault().TransactionCount += 1;
+                            qfeatures.Where(p => p.FeatureName == featureName).FirstOrDefault().TransactionCount += 1;
                             DateTime dt = DateTime.Parse(this.DateMap.Value);
                             // A repeated feature name marks a repeat measurement, and each repeat
                             // is stored under its own transaction dated base date plus (occurrence
@@ -404,7 +404,7 @@ namespace DBHandler
                             else
                                 currentTransaction = t;
                         }
-                        if (string.IsNullOrEmpty(currentFeature.FutureName) ||
+                        if (string.IsNullOrEmpty(currentFeature.FeatureName) ||
                             string.IsNullOrEmpty(currentFeature.DimensionName))
                         {
                             if (string.IsNullOrEmpty(featureName))
@@ -412,19 +412,19 @@ namespace DBHandler
                                     p.Dimension_Name == currentFeature.DimensionName).FirstOrDefault();
                             else
                                 partDimFeat = _part.Part_Dim_Feats.Where(p =>
-                                    p.Feature_Name == currentFeature.FutureName).FirstOrDefault();
+                                    p.Feature_Name == currentFeature.FeatureName).FirstOrDefault();
                         }
                         else
                             partDimFeat = _part.Part_Dim_Feats.Where(p =>
-                                p.Feature_Name == currentFeature.FutureName &&
+                                p.Feature_Name == currentFeature.FeatureName &&
                                 p.Dimension_Name == currentFeature.DimensionName).FirstOrDefault();
 
                         if (partDimFeat == null)
                         {
                             partDimFeat = new Part_Dim_Feat();
                             partDimFeat.Part = this._part;
-                            partDimFeat.Feature_Name = currentFeature.FutureName;
-                            partDimFeat.Dimension_Name = currentFeature.FutureName;
+                            partDimFeat.Feature_Name = currentFeature.FeatureName;
+                            partDimFeat.Dimension_Name = currentFeature.FeatureName;
                             QuindosTextFileImp.DB.Part_Dim_Feats.InsertOnSubmit(partDimFeat);
                         }
                     }
@@ -434,8 +434,8 @@ namespace DBHandler
                         QuindosVariable qv = new QuindosVariable();
                         // A value line before any feature name line leaves currentFeature null.
                         // The resulting exception ends the step as an error.
-                        qv.FeatureName = currentFeature.FutureName;
-                        qv.DimensionName = currentFeature.FutureName;
+                        qv.FeatureName = currentFeature.FeatureName;
+                        qv.DimensionName = currentFeature.FeatureName;
                         // Column layout of a value line: 0 axis name, 1 actual, 2 nominal, 3 upper
                         // tolerance, 4 lower tolerance.
                         qv.Axis = QuindosTextFileImp.LineObjects[i].Datas[0].ToString();

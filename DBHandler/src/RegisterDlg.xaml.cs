@@ -415,8 +415,8 @@ namespace DBHandler
             Regex digitRegex = new Regex(@"^[0-9]+$");
             Regex letterRegex = new Regex(@"^[A-Za-z]+$");
 
-            Regex m_greaterThan6 = new Regex(@"^.*[\x20-\x2f\x3a-\x40\x5b-\x60\x7b-\x7f]{1,}.*$");
-            Regex m_greaterThan3 = new Regex(@"^[0-9A-Za-z]+$");
+            Regex specialCharRegex = new Regex(@"^.*[\x20-\x2f\x3a-\x40\x5b-\x60\x7b-\x7f]{1,}.*$");
+            Regex alphanumericOnlyRegex = new Regex(@"^[0-9A-Za-z]+$");
             Regex m_digit = new Regex(@"^.*[0-9]{1,}.*$");
             Regex m_ucLetter = new Regex(@"^.*[A-Z]{1,}.*$");
             Regex m_lcLetter = new Regex(@"^.*[a-z]{1,}.*$");
@@ -429,7 +429,7 @@ namespace DBHandler
                                    !letterRegex.IsMatch(txtPassword.Password);
             if (passwordMatched)
             {
-                if ((m_greaterThan6.IsMatch(txtPassword.Password)) &&
+                if ((specialCharRegex.IsMatch(txtPassword.Password)) &&
                     (m_digit.IsMatch(txtPassword.Password)) &&
                     (m_ucLetter.IsMatch(txtPassword.Password)) &&
                     (m_lcLetter.IsMatch(txtPassword.Password)))
@@ -440,8 +440,8 @@ namespace DBHandler
                     return;
                 }
 
-                if ((m_greaterThan6.IsMatch(txtPassword.Password)) ||
-                    (m_greaterThan3.IsMatch(txtPassword.Password) &&
+                if ((specialCharRegex.IsMatch(txtPassword.Password)) ||
+                    (alphanumericOnlyRegex.IsMatch(txtPassword.Password) &&
                      m_digit.IsMatch(txtPassword.Password) &&
                      m_ucLetter.IsMatch(txtPassword.Password) &&
                      m_lcLetter.IsMatch(txtPassword.Password)))

@@ -566,7 +566,7 @@ namespace DBHandler
                 this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
         #endregion
-        #region IDisposible
+        #region IDisposable
         /// <summary>
         /// Releases the unmanaged resources used by the Transaction_Data and
         /// optionally releases the managed resources.

@@ -110,7 +110,7 @@ namespace DBHandler
         /// <summary>
         /// Applies the full matrix, including the row-0 offset, and rebuilds it on every call.
         /// </summary>
-        public System.Windows.Media.Media3D.Point3D aaforw(System.Windows.Media.Media3D.Point3D inPt)
+        public System.Windows.Media.Media3D.Point3D TransformPoint(System.Windows.Media.Media3D.Point3D inPt)
         {
             return GetMatrix3d().Transform(inPt);
         }

@@ -1288,7 +1288,7 @@ namespace DBHandler
         {
             if (alignment != null && alignment.Transform != null)
             {
-                return alignment.Transform.aaforw(point); //transform
+                return alignment.Transform.TransformPoint(point); //transform
             }
             return point;
         }
@@ -1323,7 +1323,7 @@ namespace DBHandler
 
             if (alignment != null && alignment.Transform != null)
             {
-                point = alignment.Transform.aaforw(point); //transform
+                point = alignment.Transform.TransformPoint(point); //transform
             }
             return point;
 

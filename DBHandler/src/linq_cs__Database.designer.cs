@@ -612,7 +612,7 @@ namespace DBHandler
 				if (FTraceName != value)
 				{
 					FTraceName = value;
-					UnionWhere();
+					ComposeWhere();
 				}
 			}
 		}
@@ -631,7 +631,7 @@ namespace DBHandler
 				{
 					FOperator = value;
 					FOperatorIndex = QueryOperators.ToList().IndexOf(FOperator);
-					UnionWhere();
+					ComposeWhere();
 				}
 			}
 		}
@@ -647,7 +647,7 @@ namespace DBHandler
 					{
 						FOperatorIndex = value;
 						FOperator = QueryOperators[FOperatorIndex];
-						UnionWhere();
+						ComposeWhere();
 					}
 				}
 			}
@@ -661,7 +661,7 @@ namespace DBHandler
 				if (FTraceValue1 != value)
 				{
 					FTraceValue1 = value;
-					UnionWhere();
+					ComposeWhere();
 				}
 			}
 		}
@@ -674,7 +674,7 @@ namespace DBHandler
 				if (FTraceValue2 != value)
 				{
 					FTraceValue2 = value;
-					UnionWhere();
+					ComposeWhere();
 				}
 			}
 		}
@@ -738,7 +738,7 @@ namespace DBHandler
 		
 		}
 
-		private void UnionWhere()
+		private void ComposeWhere()
 		{
 			var tmp = "";
 			if (FOperatorIndex != -1)

@@ -57,10 +57,10 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                         {
                             // The individual-chart limits are preferred and the subgroup limits
                             // are used when they are NaN.
-                            double target1 = _param.VariableList[i].IXUCL.Equals(double.NaN) ? _param.VariableList[i].SXUCL : _param.VariableList[i].IXUCL;
-                            double target2 = _param.VariableList[i].IXLCL.Equals(double.NaN) ? _param.VariableList[i].SXLCL : _param.VariableList[i].IXLCL;
+                            double upperControlLimit = _param.VariableList[i].IXUCL.Equals(double.NaN) ? _param.VariableList[i].SXUCL : _param.VariableList[i].IXUCL;
+                            double lowerControlLimit = _param.VariableList[i].IXLCL.Equals(double.NaN) ? _param.VariableList[i].SXLCL : _param.VariableList[i].IXLCL;
 
-                            if (value < target2 || value > target1)
+                            if (value < lowerControlLimit || value > upperControlLimit)
                             {
                                 for (int k = 0; k < listLine.Count; k++)
                                     filledList[row, k] = listLine[k];

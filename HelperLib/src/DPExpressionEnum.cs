@@ -95,8 +95,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             {
                 // The pattern is anchored at the end and ".*" is greedy. The match therefore runs
                 // from the first '(' to the final ')'.
-                string partternX1KeyMatch = StringRegexOperation.RegexAcquireMatchObject(expressStr, "\\(.*\\)$");
-                if (string.IsNullOrEmpty(partternX1KeyMatch))
+                string argumentListMatch = StringRegexOperation.RegexAcquireMatchObject(expressStr, "\\(.*\\)$");
+                if (string.IsNullOrEmpty(argumentListMatch))
                 {
                     functionNameStr = expressStr;
                 }
@@ -114,8 +114,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             string functionNameStr = null;
             if (!string.IsNullOrEmpty(FunStr))
             {
-                string partternX1KeyMatch = StringRegexOperation.RegexAcquireMatchObject(FunStr, "\\(.*\\)$");
-                if (string.IsNullOrEmpty(partternX1KeyMatch))
+                string argumentListMatch = StringRegexOperation.RegexAcquireMatchObject(FunStr, "\\(.*\\)$");
+                if (string.IsNullOrEmpty(argumentListMatch))
                 {
                     // ParameterStr is left unchanged here, so callers see whatever value they
                     // passed in.
@@ -126,7 +126,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                     functionNameStr = StringRegexOperation.RegexReplace(FunStr, "\\(.*\\)$", "()");
                     // Drops the leading '(' and the trailing ')' of the match. "()" therefore
                     // yields an empty parameter string.
-                    ParameterStr = partternX1KeyMatch.Substring(1, partternX1KeyMatch.Length - 2);
+                    ParameterStr = argumentListMatch.Substring(1, argumentListMatch.Length - 2);
                 }
             }
 

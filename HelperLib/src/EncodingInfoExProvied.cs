@@ -23,11 +23,11 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         private static ICollection<EncodingInfoEx> GetDefaultEncodingInfoEx()
         {
             EncodingInfoEx[] ar = null;
-            var LSR = new List<EncodingInfoEx>();
+            var encodings = new List<EncodingInfoEx>();
             
             // Each label reads as code page, name, then display name, separated by " : " and " -
             // ".
-            LSR = Encoding.GetEncodings().Select(p => new EncodingInfoEx
+            encodings = Encoding.GetEncodings().Select(p => new EncodingInfoEx
                 {
                     DisplayName = string.Format("{0} : {1} - {2}", p.CodePage, p.Name, p.DisplayName),
                     EncodingInfo = p
@@ -35,9 +35,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
 
             // The auto-detect entry is always first and has a null EncodingInfo, so consumers must
             // treat null as "detect".
-            LSR.Insert(0, new EncodingInfoEx { DisplayName = "(Auto-Detect)", EncodingInfo = null });
+            encodings.Insert(0, new EncodingInfoEx { DisplayName = "(Auto-Detect)", EncodingInfo = null });
 
-            ar = LSR.ToArray();
+            ar = encodings.ToArray();
             return ar; 
         }
     }

@@ -44,7 +44,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                 // Lists and arrays get their own instances for value and binding value, each
                 // filled with copies of the default items, so editing one does not change the
                 // other or the default.
-                if (this.IsGenericType())
+                if (this.IsListType())
                 {
                     Type t = typeof(T);
                     _value = (T)t.Assembly.CreateInstance(t.FullName);
@@ -220,7 +220,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
 
                     // Copies items into the existing binding list instead of replacing it, so UI
                     // bound to that list instance keeps its reference.
-                    if (this.IsGenericType())
+                    if (this.IsListType())
                     {
                         (this.BindingValue as IList).Clear();
                         foreach (var item in (this._value as IList))
@@ -289,7 +289,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         public virtual void Submit()
         {
             //如果是泛型
-            if (this.IsGenericType())
+            if (this.IsListType())
             {
                 (this.Value as IList).Clear();
                 // List values are always copied item by item, because IsValueChanged is always
@@ -313,7 +313,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         public virtual void Cancel()
         {
             //如果是泛型
-            if (this.IsGenericType())
+            if (this.IsListType())
             {
                 (this.BindingValue as IList).Clear();
                 foreach (var item in (this._value as IList))
@@ -356,7 +356,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             }
         }
 
-        private bool IsGenericType()
+        private bool IsListType()
         {
             Type t = typeof(T);
             return t.IsArray || t.IsGenericType;
@@ -515,7 +515,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                     // Nothing unloaded can have changed, and this check does not trigger a load.
                     return false;
                 }
-                if (this.IsGenericType())
+                if (this.IsListType())
                 {
                     // List values always report changed, since their contents are not compared.
                     return true;

@@ -32,10 +32,10 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
 
         public static string GetWebReportServiceURL()
         {
-            Microsoft.Win32.RegistryKey hklmKey =
+            Microsoft.Win32.RegistryKey webReportKey =
                 Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\RalraNor\\DataPage+\\WebReportServer");
 
-            object value = hklmKey.GetValue("WebReportServiceURL");
+            object value = webReportKey.GetValue("WebReportServiceURL");
             if (value == null && DPApplication.IsAdmin())
             {
                 //try to obtain web report server url from the default user profile
@@ -51,13 +51,13 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         }
         public static void WriteUrlToRegistry(string url)
         {
-            Microsoft.Win32.RegistryKey hklmKey =
+            Microsoft.Win32.RegistryKey webReportKey =
                 Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\RalraNor\\DataPage+\\WebReportServer");
-            hklmKey.SetValue("WebReportServiceURL", url);
+            webReportKey.SetValue("WebReportServiceURL", url);
             if (DPApplication.IsAdmin())
             {
-                hklmKey = Microsoft.Win32.Registry.Users.CreateSubKey(".DEFAULT\\Software\\RalraNor\\DataPage+\\WebReportServer");
-                hklmKey.SetValue("WebReportServiceURL", url);
+                webReportKey = Microsoft.Win32.Registry.Users.CreateSubKey(".DEFAULT\\Software\\RalraNor\\DataPage+\\WebReportServer");
+                webReportKey.SetValue("WebReportServiceURL", url);
             }
         }
         public void Initialize()
@@ -67,12 +67,12 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         }
         public void Save()
         {
-            Microsoft.Win32.RegistryKey hklmKey =                Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\RalraNor\\DataPage+\\WebReportServer");
-            hklmKey.SetValue("WebReportServiceURL", WebReportServiceURL);
+            Microsoft.Win32.RegistryKey webReportKey =                Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\RalraNor\\DataPage+\\WebReportServer");
+            webReportKey.SetValue("WebReportServiceURL", WebReportServiceURL);
             if (DPApplication.IsAdmin())
             {
-                hklmKey =  Microsoft.Win32.Registry.Users.CreateSubKey(".DEFAULT\\Software\\RalraNor\\DataPage+\\WebReportServer");
-                hklmKey.SetValue("WebReportServiceURL", WebReportServiceURL);
+                webReportKey =  Microsoft.Win32.Registry.Users.CreateSubKey(".DEFAULT\\Software\\RalraNor\\DataPage+\\WebReportServer");
+                webReportKey.SetValue("WebReportServiceURL", WebReportServiceURL);
             }
         }
 
