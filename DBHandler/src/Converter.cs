@@ -30,26 +30,26 @@ namespace DBHandler {
   /// </returns>
   object IValueConverter.Convert(object obj, Type type, object parameter, System.Globalization.CultureInfo culture) {
    // A null level falls back to the last entry of User.AvailableUserLevels. The enum is cast to
-   // Int32 so the switch below matches raw numbers.
+   // Int32 for the switch below.
    var level = (Int32) (obj != null?(UserLevels) obj:User.AvailableUserLevels.Last());
    var res = Brushes.Red;
    switch(level) {
-    case 0:
+    case (int)UserLevels.Administrator:
      res = Brushes.Red;
      break;
-    case 1:
+    case (int)UserLevels.FullAccess:
      res = Brushes.Green;
      break;
-    case 2:
+    case (int)UserLevels.DataCollector:
      res = Brushes.Blue;
      break;
-    case 3:
+    case (int)UserLevels.ReportViewer:
      res = Brushes.LightBlue;
      break;
-    case 4:
+    case (int)UserLevels.Offline:
      res = Brushes.Black;
      break;
-    case 999:
+    case (int)UserLevels.WaitingforApproval:
      res = Brushes.Gray;
      break;
     // Any level not listed, for example 5, gets a transparent brush and so draws nothing.

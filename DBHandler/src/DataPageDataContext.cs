@@ -163,7 +163,7 @@ namespace DBHandler
             if (span.Days >= 180)
             {
                 sql = "Update [User] set Status={0} where [Code]={1}";
-                this.ExecuteCommand(sql, 1, userCode);
+                this.ExecuteCommand(sql, (int)UserStatus.NoLoginOver180Days, userCode);
                 ExceptionHandler.ThrowException(DPApplication.GetAppResource("strNoLoginOver180Days"), true);
                 return false;
             }

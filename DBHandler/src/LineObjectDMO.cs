@@ -350,7 +350,7 @@ namespace DBHandler
         #region Method: Initialize Feature ARC Static Statement
         private bool Initialize_Feat_ARC()
         {
-            this.ValuePairs.Add("Feature_Type", 202);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_CIRCLE);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -446,7 +446,7 @@ namespace DBHandler
         #region Method: Initialize Feature CIRCLE Static Statement
         private bool Initialize_Feat_CIRCLE()
         {
-            this.ValuePairs.Add("Feature_Type", 202);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_CIRCLE);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -541,7 +541,7 @@ namespace DBHandler
         #region Method: Initialize Feature CPARLN Static Statement
         private bool Initialize_Feat_CPARLN()
         {
-            this.ValuePairs.Add("Feature_Type", 204);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_LINE);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -731,7 +731,7 @@ namespace DBHandler
         #region Method: Initialize Feature CYLNDR Static Statement
         private bool Initialize_Feat_CYLNDR()
         {
-            this.ValuePairs.Add("Feature_Type", 206);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_CYLINDER);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -824,7 +824,7 @@ namespace DBHandler
         #region Method: Initialize Feature EDGEPT Static Statement
         private bool Initialize_Feat_EDGEPT()
         {
-            this.ValuePairs.Add("Feature_Type", 201);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_POINT);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -871,7 +871,7 @@ namespace DBHandler
         #region Method: Initialize Feature ELLIPS Static Statement
         private bool Initialize_Feat_ELLIPS()
         {
-            this.ValuePairs.Add("Feature_Type", 621);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.AUTO_ELLIPSE);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -985,7 +985,7 @@ namespace DBHandler
         #region Method: Initialize Feature LINE Static Statement
         private bool Initialize_Feat_LINE()
         {
-            this.ValuePairs.Add("Feature_Type", 204);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_LINE);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -1103,7 +1103,7 @@ namespace DBHandler
         #region Method: Initialize Feature PLANE Static Statement
         private bool Initialize_Feat_PLANE()
         {
-            this.ValuePairs.Add("Feature_Type", 207);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_PLANE);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -1150,7 +1150,7 @@ namespace DBHandler
         #region Method: Initialize Feature POINT Static Statement
         private bool Initialize_Feat_POINT()
         {
-            this.ValuePairs.Add("Feature_Type", 201);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_POINT);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])
@@ -1204,7 +1204,7 @@ namespace DBHandler
         #region Method: Initialize Feature SPHERE Static Statement
         private bool Initialize_Feat_SPHERE()
         {
-            this.ValuePairs.Add("Feature_Type", 203);
+            this.ValuePairs.Add("Feature_Type", (int)PcdMisObjectTypes.MEASURED_SPHERE);
 
             this.ValuePairs.Add("Var1", Datas[4]);
             switch (Datas[4])

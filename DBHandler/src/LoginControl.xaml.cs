@@ -255,7 +255,7 @@ namespace DBHandler
             administrator.Code = "Administrator";
             administrator.FirstName = "Administrator";
             administrator.Password = DPMD5.ConvertByteArrayToString(DPMD5.GetMD5HashFromString("123456"));
-            administrator.Level = 0;
+            administrator.Level = (int)UserLevels.Administrator;
             administrator.RegisterDate = DateTime.Now;
             this.DB.Users.InsertOnSubmit(administrator);
             this.DB.SubmitChanges();
@@ -349,7 +349,7 @@ namespace DBHandler
             //是否等级不正确
             sql = "Select [Level] from [User] where [Code]={0}";
             int? lq = this.DB.ExecuteQuery<int?>(sql, this.txtUserName.Text).FirstOrDefault<int?>();
-            if (lq == null || lq.Value == 999)
+            if (lq == null || lq.Value == (int)UserLevels.WaitingforApproval)
             {
                 errMsg = DPApplication.GetAppResource("strCannotLoginErr");
                 errMsg = errMsg + "\n" + DPApplication.GetAppResource("strWaitForApprovalErr");

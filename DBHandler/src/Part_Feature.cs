@@ -57,20 +57,20 @@ namespace DBHandler
 			// type is never a plane. A code in neither this list nor the line list is neither a
 			// plane nor a line.
 			if (
-				Feature_Type == 617 ||
-				Feature_Type == 272 ||
-				Feature_Type == 207 ||
-				Feature_Type == 570 ||
-				Feature_Type == 571 ||
-				Feature_Type == 572 ||
-				Feature_Type == 573 ||
-				Feature_Type == 574 ||
-				Feature_Type == 575 ||
-				Feature_Type == 576 ||
-				Feature_Type == 577 ||
-				Feature_Type == 578 ||
-				Feature_Type == 579 ||
-				Feature_Type == 647
+				Feature_Type == (int)PcdMisObjectTypes.AUTO_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.LASER_PLANE_FEATURE ||
+				Feature_Type == (int)PcdMisObjectTypes.MEASURED_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_BFRE_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_BF_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_REV_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_MID_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_CAST_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_OFF_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_ALN_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_PRTO_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_PLTO_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_HIPNT_PLANE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONTACT_PLANE_FEATURE
 				)
 				return true;
 			return false;
@@ -84,24 +84,24 @@ namespace DBHandler
 		{
 			// Same null rule as IsFeaturePlane: a null Feature_Type is not a line.
 			if (
-				Feature_Type == 204 ||
-				Feature_Type == 243 ||
-				Feature_Type == 277 ||
-				Feature_Type == 539 ||
-				Feature_Type == 540 ||
-				Feature_Type == 541 ||
-				Feature_Type == 542 ||
-				Feature_Type == 543 ||
-				Feature_Type == 544 ||
-				Feature_Type == 545 ||
-				Feature_Type == 546 ||
-				Feature_Type == 547 ||
-				Feature_Type == 548 ||
-				Feature_Type == 549 ||
-				Feature_Type == 550 ||
-				Feature_Type == 614 ||
-				Feature_Type == 646 ||
-				Feature_Type == 1118
+				Feature_Type == (int)PcdMisObjectTypes.MEASURED_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.VISION_LINE_FEATURE ||
+				Feature_Type == (int)PcdMisObjectTypes.LASER_LINE_FEATURE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_SCAN_SEG_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_BFRE_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_BF_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_PROJ_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_REV_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_MID_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_CAST_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_INT_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_OFF_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_ALN_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_PRTO_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONST_PLTO_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.AUTO_LINE ||
+				Feature_Type == (int)PcdMisObjectTypes.CONTACT_LINE_FEATURE ||
+				Feature_Type == (int)PcdMisObjectTypes.DIMENSION_PROFILE_LINE
 				)
 				return true;
 			return false;

@@ -385,11 +385,11 @@ namespace DBHandler
                 txtPassword.BorderBrush = Brushes.Black;
                 tbStrength.Visibility = Visibility.Visible;
                 tbPasswdLevel.Visibility = Visibility.Visible;
-                if (pgPasswd.Value < 6)
+                if (pgPasswd.Value < (double)CryptographicStrength.Middle)
                 {
                     tbPasswdLevel.Text = DPApplication.GetAppResource("strCryptographicStrengthIsWeak");
                 }
-                else if (pgPasswd.Value > 6)
+                else if (pgPasswd.Value > (double)CryptographicStrength.Middle)
                 {
                     tbPasswdLevel.Text = DPApplication.GetAppResource("strCryptographicStrengthIsStrong");
                 }
@@ -403,7 +403,7 @@ namespace DBHandler
             txtPassword.Background = Brushes.Yellow;
             txtPassword.BorderBrush = Brushes.Red;
             btnOk.IsEnabled = false;
-            pgPasswd.Value = 0;
+            pgPasswd.Value = (double)CryptographicStrength.None;
             tbStrength.Visibility = Visibility.Hidden;
             tbPasswdLevel.Visibility = Visibility.Hidden;
             tbPasswordError.Visibility = Visibility.Visible;

@@ -115,7 +115,7 @@ namespace DBHandler
                     // 0 means pass and anything else fails. The cast truncates toward zero, so 0.7
                     // and -0.5 both give 0 and show "P", while 1.2 shows "F".
                     int df = (int)(Data_Value ?? 0);
-                    if (0 == df)
+                    if ((int)PassFailState.Pass == df)
                         return "P";
                     else
                         return "F";
