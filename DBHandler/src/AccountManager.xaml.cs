@@ -974,8 +974,7 @@ namespace DBHandler
                 return null;
             }
 
-            List<User> userList = new List<User>();
-            userList = department.Department_Users.Select(p => p.User).ToList();
+            List<User> userList = department.Department_Users.Select(p => p.User).ToList();
 
             for (int i = 0; i < department.SubDepartmentCount; i++)
             {

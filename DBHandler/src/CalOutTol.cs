@@ -222,8 +222,7 @@ namespace DBHandler
             }
             for (int i = 0; i < numOfNewVarList; i++)
             {
-                List<Variable> vl = new List<Variable>();
-                newVarList.Add(vl);
+                newVarList.Add(new List<Variable>());
             }
             foreach (var variable in varList)
             {

@@ -30,7 +30,7 @@ namespace DBHandler
 
                 // GetValueOrDefault turns a null dialog result into false, so closing the dialog
                 // counts as a cancel.
-                if ((bool)PDialog.ShowDialog().GetValueOrDefault())
+                if (PDialog.ShowDialog().GetValueOrDefault())
                 {
                     double PageWidth = GetPrintPaperWidth(PDialog);
 
@@ -61,7 +61,7 @@ namespace DBHandler
             {
                 PrintDialog PDialog = new PrintDialog();
 
-                if ((bool)PDialog.ShowDialog().GetValueOrDefault())
+                if (PDialog.ShowDialog().GetValueOrDefault())
                 {
 
                     double PageWidth = GetPrintPaperWidth(PDialog);
@@ -195,11 +195,7 @@ namespace DBHandler
 
         Table CreateLogTable(IEnumerable<Log> DocLogs)
         {
-            Table table = new Table();
-
-            // The table built on the line above is thrown away; only the one with five columns is
-            // used.
-            table = CreateTable(5);
+            Table table = CreateTable(5);
 
             for (int index = 0; index < 5; index ++)
             {
@@ -359,7 +355,7 @@ namespace DBHandler
             Table table;
             
             // Seven columns to match GetUserHeadList.
-            table = table = CreateTable(7);
+            table = CreateTable(7);
 
             for (int index = 0; index < 7; index++)
             {

@@ -49,7 +49,7 @@ namespace DBHandler
                 // place on when the individual entry is not shown.
                 int index = lsbChanges.Items.IndexOf(item);
                 if (item == "Constant subgroup control limits" && !lsbChanges.Items.Contains("Constant individual control limits")) { index++; }
-                Changes.Add((VarChangs)Enum.Parse(typeof(VarChangs), Enum.GetValues(typeof(VarChangs)).GetValue(index).ToString()));
+                Changes.Add((VarChangs)Enum.GetValues(typeof(VarChangs)).GetValue(index));
             }
             DialogResult = true;
         }

@@ -33,7 +33,7 @@ namespace DBHandler
         public static bool ShowImportDialog()
         {
             ImportDataDlg dlg = new ImportDataDlg();
-            bool? res = (bool?)DPApplication.ShowDialog(dlg);
+            bool? res = DPApplication.ShowDialog(dlg);
             // A dialog closed without a result (null) counts as false.
             if (res == true)
                 return true;

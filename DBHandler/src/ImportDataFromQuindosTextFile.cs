@@ -307,7 +307,7 @@ namespace DBHandler
 
             this.KeyName = "QuindosTxtFile";
             //Quindos File
-            this.Title = "Quindos " + DPApplication.GetAppResource("strTextfile") as string;
+            this.Title = "Quindos " + DPApplication.GetAppResource("strTextfile");
             this.FileFilter = "Quindos Text File(*.txt)|*.txt";
 
             // The product keeps a back-reference to this importer.

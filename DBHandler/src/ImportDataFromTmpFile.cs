@@ -78,15 +78,13 @@ namespace DBHandler
         }
         DateTime GetDateTimeFromObject(LineObject lineobject)
         {
-            DateTime fileDate = new DateTime();
             // Date and time are taken from the second-to-last and third-to-last words, so a
             // "FILE:" line needs at least three words after the name.
             int count = lineobject.Datas.Count() - 3;
             DateTimeFormatInfo dtfi = new DateTimeFormatInfo();
             // The date is read as month/day/two-digit-year whatever the user's culture is.
             dtfi.ShortDatePattern = "MM/dd/yy";
-            fileDate = Convert.ToDateTime(lineobject.Datas[count] + " " + lineobject.Datas[count + 1], dtfi);
-            return fileDate;
+            return Convert.ToDateTime(lineobject.Datas[count] + " " + lineobject.Datas[count + 1], dtfi);
         }
         void ImportDataFromTmpFile_PartSelectedPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {

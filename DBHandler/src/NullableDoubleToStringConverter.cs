@@ -16,7 +16,7 @@ namespace DBHandler
             // decimals gives 2.35. Anything else shows as empty text.
             if (value as double? != null)
             {
-                return Math.Round(((double)(value as double?).Value), SystemOptions.Current.SystemGeneralParams.RegDecimals.Value);
+                return Math.Round((value as double?).Value, SystemOptions.Current.SystemGeneralParams.RegDecimals.Value);
             }
             else
             {

@@ -48,7 +48,7 @@ namespace DBHandler
 
             // Rows whose Type column is NULL never match, so such sets are never found here.
             rvalue = DataPageDataContext.Current.OptionSets.Where(p => p.Name == name
-                    && ((int?)p.Type == (int)type)).FirstOrDefault();
+                    && (p.Type == (int)type)).FirstOrDefault();
 
             if (rvalue == null)
             {

@@ -708,9 +708,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
             {
                 VariableCurrentIndex = i;
                 values[HeaderLines + 1 + i, 0] = _param.VariableList[i].Dim_Feature_Variable_Name;
-                values[HeaderLines + 1 + i, 1] = (double)_param.VariableList[i].LSL;
-                values[HeaderLines + 1 + i, 2] = (double)_param.VariableList[i].USL;
-                values[HeaderLines + 1 + i, 3] = (double)_param.VariableList[i].Nominal;
+                values[HeaderLines + 1 + i, 1] = _param.VariableList[i].LSL;
+                values[HeaderLines + 1 + i, 2] = _param.VariableList[i].USL;
+                values[HeaderLines + 1 + i, 3] = _param.VariableList[i].Nominal;
             }
             return values;
         }

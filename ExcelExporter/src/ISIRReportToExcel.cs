@@ -50,9 +50,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                         // Feature j on a sheet goes to row 12 + j. Nominal and tolerances go in
                         // columns 5 to 7.
                         xlHelper.WriteCell(i, 12 + j, 2, vData.Dim_Feature_Variable_Name);
-                        xlHelper.WriteCell(i, 12 + j, 5, vData.Nominal as Object);
-                        xlHelper.WriteCell(i, 12 + j, 6, vData.UpperTolerance as Object);
-                        xlHelper.WriteCell(i, 12 + j, 7, vData.LowerTolerance as Object);
+                        xlHelper.WriteCell(i, 12 + j, 5, vData.Nominal);
+                        xlHelper.WriteCell(i, 12 + j, 6, vData.UpperTolerance);
+                        xlHelper.WriteCell(i, 12 + j, 7, vData.LowerTolerance);
                         for (int k = 0; k < 5; k++)
                         {
                             // At most the first five readings go into columns 8 to 12. Features
@@ -61,7 +61,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                             {
                                 break;
                             }
-                            xlHelper.WriteCell(i, 12 + j, 8 + k, vData.TransDataList[k].DataValue as Object);  //依次赋值测量值
+                            xlHelper.WriteCell(i, 12 + j, 8 + k, vData.TransDataList[k].DataValue);  //依次赋值测量值
                         }
                     }
                 }

@@ -1166,7 +1166,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
             }
 
             //Test 7 & 8
-            double percentageOfMiddle1 = (double)errorLine1 * 100 / subList.Count;
+            double percentageOfMiddle1 = errorLine1 * 100 / subList.Count;
             if (variable.Results[7] != ATTResults.Blank && variable.Results[7] == ATTResults.Pass && percentageOfMiddle1 <= _param.T7)
             {
                 variable.Results[7] = ATTResults.Fail;

@@ -22,12 +22,9 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
 
         private static ICollection<EncodingInfoEx> GetDefaultEncodingInfoEx()
         {
-            EncodingInfoEx[] ar = null;
-            var encodings = new List<EncodingInfoEx>();
-            
             // Each label reads as code page, name, then display name, separated by " : " and " -
             // ".
-            encodings = Encoding.GetEncodings().Select(p => new EncodingInfoEx
+            var encodings = Encoding.GetEncodings().Select(p => new EncodingInfoEx
                 {
                     DisplayName = string.Format("{0} : {1} - {2}", p.CodePage, p.Name, p.DisplayName),
                     EncodingInfo = p
@@ -37,8 +34,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
             // treat null as "detect".
             encodings.Insert(0, new EncodingInfoEx { DisplayName = "(Auto-Detect)", EncodingInfo = null });
 
-            ar = encodings.ToArray();
-            return ar; 
+            return encodings.ToArray();
         }
     }
 }
