@@ -1477,12 +1477,12 @@ namespace DBHandler
         {
             variable = null;
             transaction = null;
-            //–	Step b: Get lot’s data
+            //–	Get lot’s data
             //      1.	Filter the latest unfinished samples or finished samples
             //      2.	Arrange the samples in ascending order
             List<Transaction> latestSamples = GetLatestSamplesWithGivenLotNO(lot, variables);
 
-            //•	Step c: Get the first unfinished measurement sequence for this sample
+            //•	Get the first unfinished measurement sequence for this sample
             //      1.	Filter out all the variables with the related GaugeMeasureGroupOrder
             IOrderedEnumerable<IGrouping<int?, Variable>> groupVS = variables.GroupBy(p => p.GaugeMeasurementGroupID).OrderBy(p => p.Key);
             // Travel through every group to find the first unfinished variable

@@ -514,7 +514,7 @@ namespace InstallerHelper
 
         private bool TryInstallSQLExpress()
         {
-            #region # 1. Locate SQLEXPR32_x86_ENU.EXE
+            #region Locate SQLEXPR32_x86_ENU.EXE
 
             string demodatabasename = Context.Parameters["OriginalDatabase"];
             if (demodatabasename != "")
