@@ -68,6 +68,11 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         /// </summary>
         public virtual void Save()
         {
+            // A value never read is loaded first, so its stored entry is written back, not lost.
+            if (!this._hasLoaded)
+            {
+                Load();
+            }
             //以使用新Key的方式保持当前值方式，给MaxMRV3上的不同应用程序之间的设置相对独立的可能性。
             DPReg.DeleteRegValue(FullKey, _name);
 
@@ -277,9 +282,14 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         /// </summary>
         public virtual void Default()
         {
+            // Loaded first, as in Save, so that Submit takes the default over the stored value.
+            if (!this._hasLoaded)
+            {
+                Load();
+            }
             // Changes only the binding value; Submit and Save are still needed to make it the
-            // stored value.
-            BindingValue = this._defaultValue;
+            // stored value. A list gets a copy, so later edits leave the default as it is.
+            BindingValue = this.CopyOf(this._defaultValue);
         }
 
         /// <summary>
@@ -345,11 +355,12 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
                     {
                         // The binding value is copied before the value, because setting Value
                         // calls Cancel, which would otherwise overwrite the copied binding value.
-                        this.BindingValue = _refValue._bindingValue;
+                        // Lists are copied, so the two values share none.
+                        this.BindingValue = this.CopyOf(_refValue._bindingValue);
                     }
                     if (!object.Equals(this._value, _refValue._value))
                     {
-                        this.Value = _refValue._value;
+                        this.Value = this.CopyOf(_refValue._value);
                     }
                     this._hasLoaded = _refValue._hasLoaded;
                 }
@@ -360,6 +371,14 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.HelperLib
         {
             Type t = typeof(T);
             return t.IsArray || t.IsGenericType;
+        }
+
+        /// <summary>
+        /// A new list with the same items for a list type; any other value as it is.
+        /// </summary>
+        private T CopyOf(T value)
+        {
+            return this.IsListType() && value != null ? (T)Activator.CreateInstance(typeof(T), value) : value;
         }
 
         #region INotifyPropertyChanged Members

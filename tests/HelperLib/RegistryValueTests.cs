@@ -28,6 +28,16 @@ namespace Tests.HelperLib
             value.Value = 7;
             value.Save();
             Assert.Equal(7, new RegistryValue<int>(_owner, "Count", 5).Value);
+            // Saving a value never read keeps the stored entry; Default and Submit still reset it.
+            new RegistryValue<int>(_owner, "Count", 5).Save();
+            Assert.Equal(7, new RegistryValue<int>(_owner, "Count", 5).Value);
+            RegistryValue<int> reset = new RegistryValue<int>(_owner, "Count", 5);
+            reset.Default();
+            reset.Submit();
+            reset.Save();
+            Assert.Null(DPReg.GetRegValue(_owner.FullKey, "Count"));
+            value.Value = 7;
+            value.Save();
 
             value.Value = 5;
             value.Save();
@@ -53,6 +63,22 @@ namespace Tests.HelperLib
             {
                 CultureInfo.CurrentCulture = culture;
             }
+        }
+
+        [Fact]
+        public void ListValuesKeepTheirOwnItems()
+        {
+            RegistryValue<List<int>> source = new RegistryValue<List<int>>(_owner, "A", new List<int> { 1, 2 });
+            source.Value = new List<int> { 3 };
+            source.Default();
+            source.Cancel();
+            Assert.Equal(new List<int> { 1, 2 }, source.DefaultValue);
+            // A copy takes the items, so the source keeps its unsubmitted edit.
+            source.BindingValue.Add(4);
+            RegistryValue<List<int>> copy = new RegistryValue<List<int>>(_owner, "B", new List<int>());
+            copy.CopyFrom(source);
+            Assert.Equal(new List<int> { 3, 4 }, source.BindingValue);
+            Assert.Equal(new List<int> { 3 }, copy.Value);
         }
 
         [Fact]
