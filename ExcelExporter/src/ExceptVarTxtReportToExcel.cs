@@ -92,9 +92,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                         }
                         catch (Exception)
                         {
-                            // If the trace lookup throws, the whole pending row is discarded and
-                            // the reading is skipped without leaving a gap in the output.
-                            tmpStrs.Clear();
+                            // A reading without the trace keeps its row, with the trace cell empty.
+                            tmpStrs.Add(String.Empty);
                         }
                         if (tmpStrs.Count != 0)
                         {

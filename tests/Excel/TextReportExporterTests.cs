@@ -153,7 +153,7 @@ namespace Tests.Excel
 
         /// <summary>
         /// Every out-of-limit reading gets its own row, also when a later variable has more
-        /// readings than the first.
+        /// readings than the first, and when a reading lacks the exception trace.
         /// </summary>
         [Theory]
         [InlineData("OutOfSpec")]
@@ -161,8 +161,10 @@ namespace Tests.Excel
         public void ToExcel_ExceptionReportListsEveryReading(string type)
         {
             string dataFile = Path.Combine(_dir, "data.xml");
-            new XElement("Root", new XElement("PartInfo", new XElement("PartName", "P1"), new XElement("PartRevision", "A"), new XElement("SerialNumber", "S1")),
-                new XElement("Features", Variable("D1", 10, "", 10.3), Variable("D2", 5, "", 5.5, 5.6, 4.5))).Save(dataFile);
+            XElement data = new XElement("Root", new XElement("PartInfo", new XElement("PartName", "P1"), new XElement("PartRevision", "A"), new XElement("SerialNumber", "S1")),
+                new XElement("Features", Variable("D1", 10, "", 10.3), Variable("D2", 5, "", 5.5, 5.6, 4.5)));
+            data.Descendants("Traces").First().Remove();
+            data.Save(dataFile);
             Export(type, dataFile: dataFile);
             using (FileStream fs = File.OpenRead(Path.Combine(_dir, "out.xls")))
             {
