@@ -321,9 +321,9 @@ namespace DBHandler
         /// <summary>
         /// The steps run in a fixed order, and each one depends on the ones before it. Transactions
         /// need _part. Trace data needs _part and _transaction. Features look up alignments by
-        /// name, and tolerances look up features and alignments by name. The first failing step
-        /// stops the rest. Each step submits its own changes, so rows written by earlier steps stay
-        /// in the database.
+        /// name, and tolerances look up features and alignments by name. The first step that fails
+        /// or is cancelled stops the rest. Each step submits its own changes, so rows written by
+        /// earlier steps stay in the database.
         /// </summary>
         public override void Import()
         {
@@ -783,7 +783,7 @@ namespace DBHandler
                 this.FireImportingEvent(impArgs);
 
                 this.FireEndImportingEvent(impArgs, false);
-                return true;
+                return impArgs.State == ImpEventStates.Finished;
             }
             catch (Exception ex)
             {
@@ -865,7 +865,7 @@ namespace DBHandler
                 this.FireImportingEvent(impArgs);
 
                 this.FireEndImportingEvent(impArgs, false);
-                return true;
+                return impArgs.State == ImpEventStates.Finished;
             }
             catch (Exception ex)
             {
@@ -958,7 +958,7 @@ namespace DBHandler
                 this.DB.SubmitChanges();
 
                 this.FireEndImportingEvent(impArgs, false);
-                return true;
+                return impArgs.State == ImpEventStates.Finished;
             }
             catch (Exception ex)
             {
@@ -1036,7 +1036,7 @@ namespace DBHandler
                 this.DB.SubmitChanges();
 
                 this.FireEndImportingEvent(impArgs, false);
-                return true;
+                return impArgs.State == ImpEventStates.Finished;
             }
             catch (Exception ex)
             {
@@ -1146,7 +1146,7 @@ namespace DBHandler
                 this.DB.SubmitChanges();
 
                 this.FireEndImportingEvent(impArgs, false);
-                return true;
+                return impArgs.State == ImpEventStates.Finished;
             }
             catch (Exception ex)
             {
@@ -1383,7 +1383,7 @@ namespace DBHandler
                 this.DB.SubmitChanges();
 
                 this.FireEndImportingEvent(impArgs, true);
-                return true;
+                return impArgs.State == ImpEventStates.Finished;
             }
             catch (Exception ex)
             {
