@@ -389,8 +389,10 @@ namespace DBHandler
         {
             try
             {
-                // Matches only non-deleted parts, by exact name.
-                Part _part = DB.Parts.Where(p => p.Part_Deleted == false && p.Part_Name == sPartName).FirstOrDefault();
+                // Matches only non-deleted parts, by exact name, in the database or among the parts
+                // this import has added and not yet submitted.
+                Part _part = DB.Parts.Where(p => p.Part_Deleted == false && p.Part_Name == sPartName).FirstOrDefault()
+                    ?? DB.GetChangeSet().Inserts.OfType<Part>().FirstOrDefault(p => p.Part_Name == sPartName);
                 // add part
                 if (_part == null)
                 {
@@ -411,11 +413,9 @@ namespace DBHandler
                     if (!String.IsNullOrEmpty(sSessionSize))
                         _part.GaugeMeasurementSampleSize = int.Parse(sSessionSize);
                     _part.Description = null;
+                    // Not submitted here: the one submit at the end of ImportTemplate writes all
+                    // rows or none.
                     DB.Parts.InsertOnSubmit(_part);
-                    // Submitting at once makes the new part visible to the database query above
-                    // for later rows. The query does not see pending inserts, so without this each
-                    // row naming the same part would insert another copy.
-                    DB.SubmitChanges();
                 }
                 return _part;
             }
