@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Xml.Linq;
 using Net.DalbeTor.SOLLETIX.Datapage.HelperLib;
 
 namespace DBHandler
@@ -37,6 +38,11 @@ namespace DBHandler
         /// Cancel.
         /// </summary>
         VariableOpModes _opMode = VariableOpModes.None;
+
+        /// <summary>
+        /// The selected map's values when Edit began, which Cancel puts back.
+        /// </summary>
+        XElement _mapBeforeEdit;
 
         #endregion
 
@@ -274,7 +280,8 @@ namespace DBHandler
                 if (this.OpMode != VariableOpModes.None)
                     return;
 
-
+                this._mapBeforeEdit = new XElement("VariableMap");
+                this.SelectedVariableMap.SaveProperties(this._mapBeforeEdit);
                 this.OpMode = VariableOpModes.Edit;
             }
             catch (Exception ex)
@@ -331,11 +338,17 @@ namespace DBHandler
                 if (this.OpMode == VariableOpModes.None)
                     return;
 
-                // Cancelling New drops the map that was never added. Cancelling Edit only leaves
-                // the mode, and nothing here restores earlier values.
+                // Cancelling New drops the map that was never added. Cancelling Edit restores the
+                // values the map had when Edit began.
                 if (this.OpMode == VariableOpModes.New)
                 {
                     this.SelectedVariableMap = null;
+                }
+                else
+                {
+                    // A name with no attribute in the snapshot was empty, so it is cleared first.
+                    this.SelectedVariableMap.FeatureName = this.SelectedVariableMap.DimensionName = this.SelectedVariableMap.Axis = null;
+                    this.SelectedVariableMap.LoadProperties(this._mapBeforeEdit);
                 }
 
                 this.OpMode = VariableOpModes.None;
