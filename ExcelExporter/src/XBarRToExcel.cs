@@ -629,6 +629,15 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
             // (2−D4)·Rbar, which is clamped at 0. With n=5 and Rbar=0.2 the result is RUcl 0.423
             // and RLcl 0.
             double D3A = (table_D4[_param.SubSize] - 1) * variable.Rcl;
+            // On a sigma sub chart the run rules of template mode test subgroup sigmas (GetValue),
+            // so its centre is the mean sigma S-bar and its limits S-bar ± 3·S-bar·√(1−c4²)/c4,
+            // that is B4·S-bar and B3·S-bar.
+            bool isSigmaTested = IsXBarRForJalriLin && _param.SubChartType == SUBChartType.SIGMA;
+            if (isSigmaTested)
+            {
+                variable.Rcl = sumOfSigma;
+                D3A = 3 * sumOfSigma * Math.Sqrt(1 - table_c4[_param.SubSize] * table_c4[_param.SubSize]) / table_c4[_param.SubSize];
+            }
 
             variable.XLcl = variable.Xcl - A2;
             variable.XUcl = variable.Xcl + A2;
@@ -668,8 +677,8 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
                 variable.RLcl = variable.SRLCL;
             }
 
-            //Compute sigma with R-bar
-            variable.SigmaEst = _param.SubSize > 2 ? variable.Rcl / table_d2[_param.SubSize] :0;
+            //Compute sigma with R-bar, or with S-bar on a sigma sub chart
+            variable.SigmaEst = _param.SubSize > 2 ? variable.Rcl / (isSigmaTested ? table_c4 : table_d2)[_param.SubSize] :0;
 
             variable.Cp = ComputeCP(variable, variable.SigmaEst);
             // Cpk is centred on the computed grand mean, not on a fixed Xcl that may have replaced
@@ -1210,7 +1219,7 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
         #region private data
         /// <summary>
         /// The constants are indexed by subgroup size. Entries 0 and 1 are unused placeholders, so
-        /// n=5 reads A2 0.577, D4 2.115 and d2 2.326.
+        /// n=5 reads A2 0.577, D4 2.115, d2 2.326 and c4 0.9400.
         /// </summary>
         double[] table_A2 = new double[]{
             0,0,1.88,1.023,0.729,0.577,0.483,0.419,0.373,0.337,
@@ -1226,6 +1235,11 @@ namespace Net.DalbeTor.SOLLETIX.Datapage.ExcelExporter
             0,0,1.128,1.693,2.059,2.326,2.534,2.704,2.847,2.970,
             3.078,3.173,3.258,3.336,3.407,3.472,3.532,3.588,3.640,3.689,
             3.735,3.778,3.819,3.858,3.895,3.931
+        };
+        double[] table_c4 = new double[]{
+            0,0,0.7979,0.8862,0.9213,0.9400,0.9515,0.9594,0.9650,0.9693,
+            0.9727,0.9754,0.9776,0.9794,0.9810,0.9823,0.9835,0.9845,0.9854,0.9862,
+            0.9869,0.9876,0.9882,0.9887,0.9892,0.9896
         };
         #endregion
     }

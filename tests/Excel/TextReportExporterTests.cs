@@ -48,7 +48,7 @@ namespace Tests.Excel
         /// dataFile is given, a custom template and layout, %TEMP%\ExcelArgsFile.xml, and runs
         /// the export.
         /// </summary>
-        private bool Export(string type, string saveAs = "Excel", string dataFile = null, bool addNewSheet = false)
+        private bool Export(string type, string saveAs = "Excel", string dataFile = null, bool addNewSheet = false, string charts = "MaskSub=0;SubChartType=XBAR_R")
         {
             if (dataFile == null)
             {
@@ -68,7 +68,7 @@ namespace Tests.Excel
                 + ";SavingDirectory=" + _dir + ";TemplateFileName=" + Path.Combine(_dir, "tpl.xls") + ";SavingFullFileName=" + Path.Combine(_dir, "out.xls")
                 + ";ConfigFileName=" + Path.Combine(_dir, "layout.txt") + ";TextReportType=" + type + ";ExcelSaveAsType=" + saveAs
                 + ";DecimalNum=3;IsCreateNewSheet=false;IsAddNewSheet=" + addNewSheet + ";RowNumPerSheet=15;SelectedMonth=2024-03-01;EnableShift=false"
-                + ";DayShiftStart=08:00;DayShiftEnd=20:00;SubSize=3;MaskSub=0;SubChartType=XBAR_R;T7=0;T8=0;CpkThreshold=1.33;Verifier=QA"
+                + ";DayShiftStart=08:00;DayShiftEnd=20:00;SubSize=3;" + charts + ";T7=0;T8=0;CpkThreshold=1.33;Verifier=QA"
                 + ";ExceptionType=3;ExceptTraceName=CNC;IsHeaderAsTransDate=false;IsHeaderAsStatistics=true;IsOutputDev=false"
                 + ";IsShowTransactionData=true;IsShowDescription=false;SelectedStatistics=Mean,Cpk;DataReport_Statistics=Mean;DataReport_Traces=CNC";
             new XElement("ExcelArgs", new XElement("TextReportExcelOutputArgs",
@@ -169,6 +169,52 @@ namespace Tests.Excel
             using (FileStream fs = File.OpenRead(Path.Combine(_dir, "out.xls")))
             {
                 Assert.Equal("3/5/2024 9:00:00 AM", Text(Cell(new HSSFWorkbook(fs).GetSheetAt(0), 9, 2)));
+            }
+        }
+
+        /// <summary>
+        /// In template mode the run rules of a sigma sub chart test the subgroup sigmas against
+        /// sigma limits: day 6 (sigma 0.04) is above B4·S-bar (0.0385), though within the range
+        /// limits.
+        /// </summary>
+        [Fact]
+        public void ToExcel_XBarRTemplate_TestsSigmasAgainstSigmaLimits()
+        {
+            string templates = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExcelTemplatesForJalriLin");
+            Directory.CreateDirectory(templates);
+            try
+            {
+                using (FileStream fs = File.Create(Path.Combine(templates, "XBarR_3.xls")))
+                {
+                    HSSFWorkbook template = new HSSFWorkbook();
+                    template.CreateSheet("XBarR");
+                    template.Write(fs);
+                }
+                XElement variable = Variable("D1", 10, "10.2/9.8", 10);
+                XElement reading = variable.Element("Run").Element("Trans");
+                reading.Remove();
+                for (int day = 1; day <= 6; day++)
+                {
+                    for (int i = 0; i < 3; i++)
+                    {
+                        XElement trans = new XElement(reading);
+                        trans.SetAttributeValue("Date", new DateTime(2024, 3, day, 8 + i, 0, 0).ToString("s"));
+                        trans.SetAttributeValue("Value", 10 + i * (day == 6 ? 0.04 : 0.01));
+                        variable.Element("Run").Add(trans);
+                    }
+                }
+                string dataFile = Path.Combine(_dir, "data.xml");
+                new XElement("Root", new XElement("PartInfo", new XElement("PartName", "P1"), new XElement("PartRevision", "A"), new XElement("SerialNumber", "S1")),
+                    new XElement("Features", variable)).Save(dataFile);
+                Export("X_Bar_R", dataFile: dataFile, charts: "MaskSub=1;SubChartType=SIGMA;T0=1");
+                using (FileStream fs = File.OpenRead(Directory.GetFiles(_dir, "M1.xls", SearchOption.AllDirectories).Single()))
+                {
+                    Assert.EndsWith("[R-Chart]\nTest1 failed: 6, ", Text(Cell(new HSSFWorkbook(fs).GetSheetAt(0), 8, 35)));
+                }
+            }
+            finally
+            {
+                Directory.Delete(templates, true);
             }
         }
 
