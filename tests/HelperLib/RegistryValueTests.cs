@@ -36,8 +36,6 @@ namespace Tests.HelperLib
             reset.Submit();
             reset.Save();
             Assert.Null(DPReg.GetRegValue(_owner.FullKey, "Count"));
-            value.Value = 7;
-            value.Save();
 
             value.Value = 5;
             value.Save();
